@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace NorraNix
+{
+    /// <summary>
+    /// Interaction logic for User_Instruction_Network_Shutdown.xaml
+    /// </summary>
+    public partial class User_Instruction_Network_Shutdown : UserControl
+    {
+        public User_Instruction_Network_Shutdown()
+        {
+            // InitializeComponent loads the paired XAML, here a single empty Grid; skipping it
+            // leaves no content.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace NorraNix
+{
+    /// <summary>
+    /// Interaction logic for User_Instruction_CPU_ConditionalCall.xaml
+    /// </summary>
+    public partial class User_Instruction_CPU_ConditionalCall : UserControl
+    {
+        public User_Instruction_CPU_ConditionalCall()
+        {
+            // Loads the control from its XAML; no code-behind logic follows.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Runtime.CompilerServices;
+
+namespace MkMachine
+{
+    /// <summary>
+    /// Identifies which of the label value sets is meant: primary, secondary or current.
+    /// </summary>
+    public enum LabelValueSetIds
+    {
+        Primary,
+        Secondary,
+        Current
+    }
+}
