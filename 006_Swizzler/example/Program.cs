@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using Swizzler;
+
+namespace DecodeTexture
+{
+    /// <summary>
+    /// Decodes one texture level of a capture's .dat file the way 004_JaltaVo does:
+    /// DecodeTexture.exe in.dat FORMAT WIDTH HEIGHT out.raw (FORMAT as in Swizzler.GXTexFmt, e.g. GX_TF_CMPR).
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            if (args.Length != 5)
+            {
+                Console.Error.WriteLine("usage: DecodeTexture in.dat FORMAT WIDTH HEIGHT out.raw");
+                return 2;
+            }
+            byte[] data = File.ReadAllBytes(args[0]);
+            GXTexFmt format = (GXTexFmt)Enum.Parse(typeof(GXTexFmt), args[1]);
+            int width = int.Parse(args[2]);
+            int height = int.Parse(args[3]);
+            if (format != GXTexFmt.GX_TF_I4 && format != GXTexFmt.GX_TF_CMPR)
+            {
+                Class1.ByteSwapBuffer_Mg(data);
+            }
+            byte[] decoded = new byte[data.Length];
+            if (!Class1.DeSwizzleTexture_Mg(decoded, data, width, height, format))
+            {
+                Console.Error.WriteLine("unsupported format " + format);
+                return 1;
+            }
+            if (format == GXTexFmt.GX_TF_CMPR)
+            {
+                byte[] rgba = new byte[width * height * 4];
+                Class1.DecompressImage_Mg(rgba, decoded, width, height, 1);
+                decoded = rgba;
+            }
+            File.WriteAllBytes(args[4], decoded);
+            Console.WriteLine("wrote " + decoded.Length + " bytes to " + args[4]);
+            return 0;
+        }
+    }
+}
