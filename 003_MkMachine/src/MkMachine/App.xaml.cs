@@ -16,6 +16,8 @@ namespace MkMachine
         {
             Boolean mutexAcquired = false;
 
+            // The exit code is set by the Shutdown calls below, not by closing the last window.
+            this.ShutdownMode = ShutdownMode.OnExplicitShutdown;
             try
             {
                 base.OnStartup(e);
@@ -59,6 +61,7 @@ namespace MkMachine
                 {
                     throw new MyException("An instance of this application is already running");
                 }
+                App.Current.Shutdown(0);
             }
             catch (MyException ex)
             {
@@ -172,7 +175,7 @@ namespace MkMachine
                 exMsg += "Options are:\n\n";
                 exMsg += "/a\t\t = run in automated mode\n";
                 exMsg += "/u\t\t = set output file times to template file times\n";
-                exMsg += "/t \"target\",\"build\"\t = set target platform and build config\n";
+                exMsg += "/b target build\t = set target platform and build config\n";
                 throw new MyException(exMsg);
             }
         }

@@ -606,7 +606,7 @@ namespace MkMachine
 
 		private string FloatToCFloat(string val)
 		{
-			return val + "f";
+			return CFloatToFloat(val) + "f";
 		}
 
 		//--------------------------------------------------------------
@@ -1072,7 +1072,7 @@ namespace MkMachine
 										break;
 								}
 
-								label = MyGlobals.LabelManager.LabelCollection[MyGlobals.LabelManager.LabelCollection.Count - 1];
+								label = MyGlobals.LabelManager.FindName(fileLineToks[1]);
 							}
 							break;
 						}

@@ -61,6 +61,12 @@ namespace MkMachine
       int colIndex = 0;
       int rowIndex = 0;
 
+      // An edit cancelled with Esc stores nothing.
+      if (e.EditAction == System.Windows.Controls.DataGridEditAction.Cancel)
+      {
+        return;
+      }
+
       // Columns map to targets by header text and rows map to builds by config name; a header or
       // name not in the lists leaves value null and nothing is stored.
       colIndex = MyGlobals.TargetNames.IndexOf(e.Column.Header.ToString());

@@ -1,6 +1,8 @@
 using System;
 using System.Windows;
-using MkMachine;
+
+namespace EDLClassLib
+{
 
 /// <summary>
 /// Exception carrying its message in Text rather than Message, so handlers need to read Text.
@@ -37,4 +39,5 @@ public class MyException : Exception
                     MessageBoxButton.OK,
                     MessageBoxImage.Hand);
   }
+}
 }

@@ -10,7 +10,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-public class MyUtils
+namespace EDLClassLib
+{
+public partial class MyUtils
 {
   #region Inline Classes
 
@@ -199,7 +201,8 @@ public class MyUtils
   /// </summary>
   public static Version GetProductVersion(out string timeStamp)
   {
-    Assembly assemblyObj = Assembly.GetExecutingAssembly();
+    // The entry assembly is the program, whose version the About and error boxes show.
+    Assembly assemblyObj = Assembly.GetEntryAssembly();
     Version versionNum = assemblyObj.GetName().Version;
 
     /* apply component assignments from
@@ -222,6 +225,46 @@ public class MyUtils
     // return version number based on days since 1/1/2000 and
     // seconds since midnight, divided by 2
     return versionNum;
+  }
+
+  /// <summary>
+  /// True while the code runs inside a designer rather than the program.
+  /// </summary>
+  public static bool IsInDesignMode
+  {
+    get { return System.ComponentModel.DesignerProperties.GetIsInDesignMode(new DependencyObject()); }
+  }
+
+  /// <summary>
+  /// Shows a warning box titled with the product name.
+  /// </summary>
+  public static void WarningDialog(string msg)
+  {
+    MessageBox.Show(msg, GetProductName(), MessageBoxButton.OK, MessageBoxImage.Warning);
+  }
+
+  /// <summary>
+  /// Shows a warning box titled with the product name and returns Yes or No.
+  /// </summary>
+  public static MessageBoxResult WarningYesNoDialog(string msg)
+  {
+    return MessageBox.Show(msg, GetProductName(), MessageBoxButton.YesNo, MessageBoxImage.Warning);
+  }
+
+  /// <summary>
+  /// Parses a float written with '.' as the decimal point, whatever the machine's culture.
+  /// </summary>
+  public static float FloatParse(string str)
+  {
+    return float.Parse(str, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+  }
+
+  /// <summary>
+  /// Reads a whole file; several threads may read the same file at once.
+  /// </summary>
+  public static byte[] ReadBinaryFile(string fileName)
+  {
+    return File.ReadAllBytes(fileName);
   }
 
   public static int ExecDosCmd(string cmdString)
@@ -322,6 +365,21 @@ public class MyUtils
                    StringSplitOptions.RemoveEmptyEntries);
   }
 
+  public static string[] SplitArgString(string commandLine)
+  {
+    return SplitArgString(commandLine, null);
+  }
+
+  public static string[] SplitArgString(ref string commandLine)
+  {
+    return SplitArgString(commandLine, null);
+  }
+
+  public static string[] SplitArgString(ref string commandLine, char[] extraDelims)
+  {
+    return SplitArgString(commandLine, extraDelims);
+  }
+
   public static T GetVisualParent<T>(UIElement element) where T : UIElement
   {
     while (element != null)
@@ -394,7 +452,7 @@ public class MyUtils
     const string strRegex = @"[_A-Za-z][_A-Za-z0-9]*";
     Regex r = new Regex(strRegex);
     Match m = r.Match(str);
-    return m.ToString() == str;
+    return m.Success && m.ToString() == str;
   }
 
   public static bool IsValidString(string str)
@@ -487,4 +545,15 @@ public class MyUtils
 
   #endregion
 
+}
+
+/// <summary>
+/// The line-counting reader under its top-level name.
+/// </summary>
+public class MyStreamReader : MyUtils.MyStreamReader
+{
+  public MyStreamReader(string fileName) : base(fileName)
+  {
+  }
+}
 }
