@@ -1,4 +1,5 @@
 using System;
+using Swizzler;
 using System.Linq;
 using System.Text;
 

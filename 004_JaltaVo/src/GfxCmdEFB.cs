@@ -18,7 +18,7 @@ namespace JaltaVo
             : base(frameIndex, batchIndex, cmdIndex, ref toks)
         {
             string fn = CmdArgs[0];
-            string actualFileName = Window1.FrameCollection[this.frameIndex].DataDir + @"\" + fn;
+            string actualFileName = Window1.FrameCollection[this.FrameIndex].DataDir + @"\" + fn;
             this.fileName = System.IO.Path.ChangeExtension(actualFileName, EDLClassLib.MyImageFile.FileExt);
 
 
@@ -27,7 +27,7 @@ namespace JaltaVo
             if (CmdArgs.Count >= 2)
             {
                 fn = CmdArgs[1];
-                actualFileName = Window1.FrameCollection[this.frameIndex].DataDir + @"\" + fn;
+                actualFileName = Window1.FrameCollection[this.FrameIndex].DataDir + @"\" + fn;
                 this.fileNameZ = System.IO.Path.ChangeExtension(actualFileName, EDLClassLib.MyImageFile.FileExt);
             }
         }

@@ -28,7 +28,7 @@ namespace JaltaVo
             string fn = CmdArgs[4];
             // The file name in the capture is relative to the data directory of the owning frame,
             // so that frame must already be in FrameCollection when this runs.
-            string actualFileName = Window1.FrameCollection[this.frameIndex].DataDir + @"\" + fn;
+            string actualFileName = Window1.FrameCollection[this.FrameIndex].DataDir + @"\" + fn;
             // Whatever extension the capture recorded is replaced with the image file extension
             // the viewer loads.
             this.fileName = System.IO.Path.ChangeExtension(actualFileName, EDLClassLib.MyImageFile.FileExt);

@@ -1,4 +1,5 @@
 using System;
+using Swizzler;
 using System.Collections.Generic;
 
 namespace JaltaVo

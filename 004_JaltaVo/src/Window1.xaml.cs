@@ -807,8 +807,8 @@ namespace JaltaVo
 
             switch (jobInfo.MipFormat)
             {
-                case GXTexFmt.I4:
-                case GXTexFmt.CMPR:
+                case GXTexFmt.GX_TF_I4:
+                case GXTexFmt.GX_TF_CMPR:
                     break;
                 default:
                     Class1.ByteSwapBuffer_Mg(imageData);
@@ -818,7 +818,7 @@ namespace JaltaVo
             Class1.DeSwizzleTexture_Mg(imageData1, imageData, jobInfo.MipWidth, jobInfo.MipHeight, jobInfo.MipFormat);
             imageData = imageData1; imageData1 = null;
 
-            if (jobInfo.MipFormat == GXTexFmt.CMPR)
+            if (jobInfo.MipFormat == GXTexFmt.GX_TF_CMPR)
             {
                 // The CMPR output buffer is allocated at eight times the compressed size so the
                 // decompressor has room for the expanded pixels.

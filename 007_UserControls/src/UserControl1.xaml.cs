@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using EDLClassLib;
+using System.Windows.Media.Animation;
 
 using Shaders;
 
