@@ -58,5 +58,20 @@ namespace Tests
             Assert.Equal("CullMode = GX_CULL_BACK", clip.TVData[4]);
             Assert.Equal("ScissorW = 640", clip.TVData[2]);
         }
+
+        [Fact]
+        public void InitializeForgetsTheMatricesOfAnEarlierReplay()
+        {
+            GfxStateTransAndMatrix state = new GfxStateTransAndMatrix();
+            string fresh = string.Join("|", state.TVData);
+            state.ProjectionType = 1;
+            state.ProjectionMtx(0, 2.5f);
+            state.PosMtx((int)GXPosNrmMtx.GX_PNMTX1, 3, 4.0f);
+            state.NrmMtx(0, 8, 5.0f);
+            state.TexMtx2x4((int)GXTexMtx.GX_TEXMTX9, 11, 6.0f);
+            Assert.NotEqual(fresh, string.Join("|", state.TVData));
+            state.Initialize();
+            Assert.Equal(fresh, string.Join("|", state.TVData));
+        }
     }
 }

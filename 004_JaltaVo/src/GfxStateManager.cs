@@ -600,10 +600,11 @@ public class GfxStateManager : ObservableCollection<GfxStateBase>
 							{
 								int filterp0p11 = 3;
 								// The argument holding the vertical filter depends on the sample
-								// pattern: argument 3 when it is 0, argument 25 otherwise.
+								// pattern: argument 3 when it is 0, otherwise argument 26, after
+								// the 24 sample values at 2-25.
 								FrameBufferState.SamplePattern = int.Parse(cmd.CmdArgs[1]);
 								if (FrameBufferState.SamplePattern != 0) {
-									filterp0p11 = 25;
+									filterp0p11 = 26;
 								}
 								FrameBufferState.VfFilter = int.Parse(cmd.CmdArgs[filterp0p11]);
 							}

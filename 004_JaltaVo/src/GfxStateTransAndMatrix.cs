@@ -190,6 +190,11 @@ namespace JaltaVo
             ViewportNear = -1;
             ViewportFar = -1;
             CurrentMtx = -1;
+            ProjectionType = -1;
+            Array.Clear(ProjectionMtxData, 0, ProjectionMtxData.Length);
+            Array.Clear(PosMtxData, 0, PosMtxData.Length);
+            Array.Clear(NrmMtxData, 0, NrmMtxData.Length);
+            Array.Clear(TexMtxData, 0, TexMtxData.Length);
         }
     }
 }

@@ -96,9 +96,9 @@ namespace UserControls
         }
         private static void OnREnableChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-
+            ((UserControl1)obj).UpdateChannels();
         }
-        private bool rEnable;
+        private bool rEnable = true;
 
         /* -------------------------------------------------------------------*/
 
@@ -122,9 +122,9 @@ namespace UserControls
         }
         private static void OnGEnableChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-           
+            ((UserControl1)obj).UpdateChannels();
         }
-        private bool gEnable;
+        private bool gEnable = true;
 
         /* -------------------------------------------------------------------*/
 
@@ -148,9 +148,9 @@ namespace UserControls
         }
         private static void OnBEnableChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-            
+            ((UserControl1)obj).UpdateChannels();
         }
-        private bool bEnable;
+        private bool bEnable = true;
 
         /* -------------------------------------------------------------------*/
 
@@ -174,9 +174,9 @@ namespace UserControls
         }
         private static void OnAEnableChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-            
+            ((UserControl1)obj).UpdateChannels();
         }
-        private bool aEnable;
+        private bool aEnable = true;
 
         /* -------------------------------------------------------------------*/
 
@@ -200,9 +200,9 @@ namespace UserControls
         }
         private static void OnRectEnableChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-
+            ((UserControl1)obj).UpdateChannels();
         }
-        private bool rectEnable;
+        private bool rectEnable = true;
 
         /* -------------------------------------------------------------------*/
 
@@ -295,6 +295,21 @@ namespace UserControls
         {
             this.InitializeComponent();
             this.DataContext = this;
+            UpdateChannels();
+        }
+
+        /// <summary>
+        /// Shows the enabled channels: each enabled one gets weight 1 in the effect, and the
+        /// rectangle shows when RectEnable is set.
+        /// </summary>
+        private void UpdateChannels()
+        {
+            RGBEffect effect = (RGBEffect)Image1.Effect;
+            effect.RFactor = rEnable ? 1.0 : 0.0;
+            effect.GFactor = gEnable ? 1.0 : 0.0;
+            effect.BFactor = bEnable ? 1.0 : 0.0;
+            effect.AFactor = aEnable ? 1.0 : 0.0;
+            Rect1.Visibility = rectEnable ? Visibility.Visible : Visibility.Collapsed;
         }
         //-------------------------------------------------------------
         double minMouseDelta = 1000000;
