@@ -17,7 +17,7 @@ namespace RalvoRia
     using System.Collections.ObjectModel;
     using System.Collections.Specialized;
 
-    using CyreNo;
+    using EDLClassLib;
     using RalvoRia.Properties;
 
     public partial class MainWindow : Window
@@ -173,14 +173,14 @@ namespace RalvoRia
             // Initialize the window
             InitializeComponent();
 
-            // Setup menu
-            this.UpdateMenus();
-
             // Restore window size & position
             if ((Keyboard.Modifiers & ModifierKeys.Shift) == 0)
             {
                 LoadWindowState();
             }
+
+            // Setup menu, with the recent files just loaded
+            this.UpdateMenus();
 
             // Finalise window setup
             Closing += this.Window_Closing;
@@ -764,7 +764,9 @@ namespace RalvoRia
                     using (StreamWriter sw = new StreamWriter(str))
                     {
                         sw.Write(layout);
+                        sw.Flush();
                         str.Position = 0;
+                        this.radDockingMainWindow.LoadLayout(str);
                     }
                 }
             }

@@ -380,9 +380,8 @@ namespace RalvoRia
                 string filename = dlg.FileName;
                 try
                 {
-                    // Exports the first RadChart found under this control, not necessarily the
-                    // chart whose menu was clicked.
-                    RadChart rc = MyUtils.GetVisualChild<RadChart>(this);
+                    // Exports the chart whose context menu was used.
+                    RadChart rc = ((ContextMenu)((RadMenuItem)sender).Parent).PlacementTarget as RadChart;
                     // The extension is compared in upper case, so ".png" and ".PNG" behave the
                     // same. A name with no listed extension only shows a warning.
                     switch (System.IO.Path.GetExtension(filename).ToUpper())

@@ -9,7 +9,7 @@ using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 using Telerik.Windows.Data;
 
-using Mem;
+using static RalvoRia.Mem;
 
 namespace RalvoRia
 {
@@ -24,7 +24,7 @@ namespace RalvoRia
         {
             InitializeComponent();
 
-            this.dataGridHeapView.ItemsSource = Mem.Mem.memBlocks;
+            this.dataGridHeapView.ItemsSource = Mem.memBlocks;
         }
 
         public void Reset()
@@ -89,7 +89,7 @@ namespace RalvoRia
                 {
                     treeText.SelectMemBlocks(blocksClone);
                 }
-                UserHeapTreeView treeCall = System.Windows.Application.Current.MainWindow.FindName("userHeapTreeViewCall") as UserHeapTreeView;
+                UserHeapTreeViewCall treeCall = System.Windows.Application.Current.MainWindow.FindName("userHeapTreeViewCall") as UserHeapTreeViewCall;
                 if (treeCall != null)
                 {
                     treeCall.SelectMemBlocks(blocksClone);
@@ -155,10 +155,16 @@ namespace RalvoRia
             {
                 treeText.SelectMemBlocks(blocks);
             }
-            UserHeapTreeView treeCall = System.Windows.Application.Current.MainWindow.FindName("userHeapTreeViewCall") as UserHeapTreeView;
+            UserHeapTreeViewCall treeCall = System.Windows.Application.Current.MainWindow.FindName("userHeapTreeViewCall") as UserHeapTreeViewCall;
             if (treeCall != null)
             {
                 treeCall.SelectMemBlocks(blocks);
+            }
+
+            // Each heap's block map paints the selected blocks.
+            foreach (MainWindow.UserHeapControlInfo info in ((MainWindow)System.Windows.Application.Current.MainWindow).userHeapControls)
+            {
+                info.heapBlockControl.SelectMemBlocks(blocks);
             }
         }
 
@@ -177,7 +183,7 @@ namespace RalvoRia
                 {
                     var line = mb.Line;
                     // memInfoText must have at least two entries, or this throws.
-                    var app = "EngineXT_" + Mem.Mem.memInfoText[1];
+                    var app = "EngineXT_" + Mem.memInfoText[1];
                     EDLClassLib.MyUtils.VSHelper.VisualStudioGotoFileLine(app, filename, line, VSFilenames);
                 }
             }

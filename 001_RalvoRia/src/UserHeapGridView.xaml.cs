@@ -31,6 +31,9 @@ namespace RalvoRia
         // Resizing timer
         private System.Timers.Timer resizeTimer = new System.Timers.Timer();
 
+        // Paints the polygons of the selected blocks and restores them
+        private SelectedItemManager selectedItemManager = new SelectedItemManager();
+
         public UserHeapBlockView()
         {
             TextOptions.SetTextFormattingMode(this, TextFormattingMode.Display);
@@ -164,6 +167,19 @@ namespace RalvoRia
         }
 
         /// <summary>
+        /// Paints the polygons of the given blocks, after restoring those of the last selection.
+        /// </summary>
+        public void SelectMemBlocks(List<Mem.MemBlock> blocks)
+        {
+            selectedItemManager.Restore();
+            selectedItemManager.Clear();
+            foreach (Mem.MemBlock mb in blocks)
+            {
+                selectedItemManager.Add(mb);
+            }
+        }
+
+        /// <summary>
         /// Returns a new list copied from the grid view's selection, so callers can change it
         /// without touching the grid's collection. It is empty when the grid view is not found.
         /// </summary>
@@ -243,6 +259,7 @@ namespace RalvoRia
                     p.ToolTipClosing += polygonToolTipClosing;
 
                     _visual = p;
+                    owner.selectedItemManager.AddMemBlockPoly(memBlock, p);
                 }
                 return _visual;
             }
@@ -335,6 +352,8 @@ namespace RalvoRia
         { 
             VirtualCanvas vc = virtualCanas1;
 
+            selectedItemManager.Clear();
+            selectedItemManager.ClearMemBlockPolys();
             vc.VirtualChildren.Clear();
 
             // pixel width of a unit
@@ -439,8 +458,8 @@ namespace RalvoRia
                     {
                         case 0x1:
                             pc.Add(new System.Windows.Point(px_curr_left, px_unit_begin_curr));
-                            pc.Add(new System.Windows.Point(px_unit_begin_next, px_unit_begin_curr));
-                            pc.Add(new System.Windows.Point(px_unit_begin_next, px_unit_end_curr));
+                            pc.Add(new System.Windows.Point(px_curr_left + allUnitsRemnInRow * unitSizeX, px_unit_begin_curr));
+                            pc.Add(new System.Windows.Point(px_curr_left + allUnitsRemnInRow * unitSizeX, px_unit_end_curr));
                             pc.Add(new System.Windows.Point(px_curr_left, px_unit_end_curr));
                             vc.VirtualChildren.Add(new MyShape(x, y_pos, pc, block, py, this)); // :"block", being MemBlock here.
                             break;
@@ -527,6 +546,9 @@ namespace RalvoRia
                 } // heapIdx match
 
             } // for each unit block.
+
+            // The new polygons show the current selection too.
+            SelectMemBlocks(SelectedBlocks());
 
         }
 

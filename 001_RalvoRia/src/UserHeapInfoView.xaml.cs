@@ -92,7 +92,7 @@ namespace RalvoRia
 			public HeapInfoNode(string property, string val) { Property = property; Value = val; }
 			public string Property { get; set; }
 			public string Value { get; set; }
-			public ObservableCollection<HeapInfoNode> Items = new ObservableCollection<HeapInfoNode>();
+			public ObservableCollection<HeapInfoNode> Items { get; } = new ObservableCollection<HeapInfoNode>();
 		}
 
 		int heapInd = -1;

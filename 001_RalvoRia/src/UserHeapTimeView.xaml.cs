@@ -10,7 +10,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 
-using Mem;
+using static RalvoRia.Mem;
 
 namespace RalvoRia
 {
@@ -38,7 +38,7 @@ namespace RalvoRia
         public void Repopulate()
         {
             // With no blocks nothing is built, and the control stays detached after Reset.
-            if (Mem.Mem.memBlocks.Count == 0)
+            if (Mem.memBlocks.Count == 0)
                 return;
             timelineItemCollection.Init();
             itemsControlHeapTimeView.ItemsSource = timelineItemCollection;
@@ -126,10 +126,10 @@ namespace RalvoRia
         {
             if (args.Parameter != null)
             {
-                var memBlocks = new List<MemBlock>(Mem.Mem.memBlocks.Count);
+                var memBlocks = new List<MemBlock>(Mem.memBlocks.Count);
 
                 TimelineItem ti = args.Parameter as TimelineItem;
-                foreach (MemBlock mb in Mem.Mem.memBlocks)
+                foreach (MemBlock mb in Mem.memBlocks)
                 {
                     if (mb.Time == ti.Time)
                         memBlocks.Add(mb);
@@ -249,11 +249,11 @@ namespace RalvoRia
             public void Init()
             {
                 // The number of blocks per item will be capped at the number of thread types
-                int blocksPerItem = Mem.Mem.memThreadMap.Count;
+                int blocksPerItem = Mem.memThreadMap.Count;
                 dic.Clear();
-                foreach (var mb in Mem.Mem.memBlocks)
+                foreach (var mb in Mem.memBlocks)
                 {
-                    if (mb.BlockType != BlockType.Category)
+                    if (mb.BlockType != MemBlock.MemType.Free)
                     {
                         var tind = mb.TimeIndex;
                         if (!dic.ContainsKey(tind))
@@ -277,11 +277,11 @@ namespace RalvoRia
                     this.Add(new TimelineItem(blocksPerItem));
                 }
 
-                foreach (var mb in Mem.Mem.memBlocks)
+                foreach (var mb in Mem.memBlocks)
                 {
-                    if (mb.BlockType != BlockType.Category)
+                    if (mb.BlockType != MemBlock.MemType.Free)
                     {
-                        // Category blocks are skipped in both passes, so every lookup here finds
+                        // Free blocks are skipped in both passes, so every lookup here finds
                         // its key. A later block with the same TimeIndex and ThreadRow replaces an
                         // earlier one.
                         int index = dic[mb.TimeIndex];

@@ -178,8 +178,27 @@ namespace RalvoRia
             updatingSelection = false;
         }
 
+        /// <summary>
+        /// Selects the leaves of the given blocks, unless the selection came from this tree.
+        /// </summary>
         public void SelectMemBlocks(List<Mem.MemBlock>blocks)
         {
+            if (updatingSelection)
+            {
+                return;
+            }
+            updatingSelection = true;
+            treeViewHeapTreeView.SelectedItems.Clear();
+            List<TreeBuilder.TreeViewNode> nodes = TreeBuilder.FindBlockNodes(treeViewData, blocks);
+            foreach (TreeBuilder.TreeViewNode node in nodes)
+            {
+                treeViewHeapTreeView.SelectedItems.Add(node);
+            }
+            if (nodes.Count > 0)
+            {
+                treeViewHeapTreeView.ScrollIntoView(nodes[0]);
+            }
+            updatingSelection = false;
         }
 
         private void treeViewHeapTreeView_RowIsExpandedChanged(object sender, Telerik.Windows.Controls.GridView.RowEventArgs e)

@@ -212,8 +212,27 @@ namespace RalvoRia
 			updatingSelection = false;
 		}
 
+		/// <summary>
+		/// Selects the leaves of the given blocks, unless the selection came from this tree.
+		/// </summary>
 		public void SelectMemBlocks(List<Mem.MemBlock> blocks)
 		{
+			if (updatingSelection)
+			{
+				return;
+			}
+			updatingSelection = true;
+			treeViewHeapTreeViewCalls.SelectedItems.Clear();
+			List<TreeBuilder.TreeViewNode> nodes = TreeBuilder.FindBlockNodes(treeViewData, blocks);
+			foreach (TreeBuilder.TreeViewNode node in nodes)
+			{
+				treeViewHeapTreeViewCalls.SelectedItems.Add(node);
+			}
+			if (nodes.Count > 0)
+			{
+				treeViewHeapTreeViewCalls.ScrollIntoView(nodes[0]);
+			}
+			updatingSelection = false;
 		}
 
 		private void treeViewHeapTreeViewCalls_RowIsExpandedChanged(object sender, Telerik.Windows.Controls.GridView.RowEventArgs e)

@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace RalvoRia
+{
+    /// <summary>
+    /// The program: opens MainWindow.
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}
