@@ -6,13 +6,13 @@ namespace NorraNix
     /// <summary>
     /// String helper methods.
     /// </summary>
-    public class Extensions
+    public static class Extensions
     {
         /// <summary>
         /// Replaces all instances of a pattern within a string, based on the specified comparison
         /// type, using the default string builder size.
         /// </summary>
-        public static string Replace(string original, string pattern, string replacement, StringComparison comparisonType)
+        public static string Replace(this string original, string pattern, string replacement, StringComparison comparisonType)
         {
             // A length of -1 means the builder starts at the smaller of 4096 and the input length.
             return Replace(original, pattern, replacement, comparisonType, -1);
@@ -32,7 +32,7 @@ namespace NorraNix
         /// <returns>A string that is equivalent to the current string except 
         /// that all instances of pattern are replaced with replacement.  If pattern is null or empty, the method returns the original string.
         /// </returns>
-        public static string Replace(string original, string pattern, string replacement, StringComparison comparisonType, int stringBuilderInitialSize)
+        public static string Replace(this string original, string pattern, string replacement, StringComparison comparisonType, int stringBuilderInitialSize)
         {
             // A null original gives null; a null or empty pattern returns the original unchanged,
             // because an empty match would never advance.

@@ -1,4 +1,4 @@
-using TestFramework;
+using static NorraNix.TestFramework;
 using System;
 using System.Text;
 using System.Windows;
@@ -88,12 +88,12 @@ namespace NorraNix
       tv.SelectedItems.Clear();
     }
 
-    public static RadTreeViewItem TreeView_ExpandBranch(RadTreeView tv, string branchPath, bool expand, bool select)
+    public static RadTreeViewItem TreeView_ExpandBranch(RadTreeView tv, string branchPath, bool expandTest, bool select = false)
     {
       RadTreeViewItem rtvi = tv.GetItemByPath(branchPath, "|");
       if (rtvi != null)
       {
-        rtvi.IsExpanded = expand;
+        rtvi.IsExpanded = expandTest;
         if (select) rtvi.IsSelected = true;
       }
       return rtvi;

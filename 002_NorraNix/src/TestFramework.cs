@@ -2093,7 +2093,7 @@ namespace NorraNix
 							case "Sony PlayStation 3":
 								if(target_PS3.IsJobDone())
 								{
-									state = (target_PS3.JobErrorState != 0);
+									state = (target_PS3.JobErrorState == 0);
 
 									info = target_PS3.JobErrorMessage;
 

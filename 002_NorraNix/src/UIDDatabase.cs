@@ -38,8 +38,8 @@ namespace NorraNix
 
             if (!string.IsNullOrEmpty(dbName))
             {
-                PopulateSub("dbserver.example", "EngineXT");
-                PopulateSub("dbserver.example", "tellaro_MiddlewareXT");
+                PopulateSub(Properties.Settings.Default.uidDbServer, "EngineXT");
+                PopulateSub(Properties.Settings.Default.uidDbServer, "tellaro_MiddlewareXT");
                 PopulateSub(dbServer, dbName);
             }
             return (Uids.Count != 0);
@@ -47,9 +47,9 @@ namespace NorraNix
 
         private void PopulateSub(string dbServer, string dbName)
         {
-            int port = 5432;
-            string user = "<DB_USER>";
-            string password = "<DB_PASSWORD>";
+            int port = Properties.Settings.Default.uidDbPort;
+            string user = Properties.Settings.Default.uidDbUser;
+            string password = Properties.Settings.Default.uidDbPassword;
 
             // A database that cannot be opened is skipped, and the remaining databases are still
             // read.
@@ -66,6 +66,13 @@ namespace NorraNix
                                 // Indexer assignment, not Add, so a repeated name overwrites the
                                 // earlier value instead of throwing.
                                 Uids[guid.Name] = guid.Value;
+                            }
+                        }
+                        if (ReadFUIDs(assetType.Name))
+                        {
+                            foreach (UID fuid in FUIDs)
+                            {
+                                Uids[fuid.Name] = fuid.Value;
                             }
                         }
                     }

@@ -79,7 +79,7 @@ namespace NorraNix
             XmlTextReader xmlReader = null;
             try
             {
-                string file = @"\\fileserver.example\Development\Tools\Tellaro4\EL4Projects.xml";
+                string file = Properties.Settings.Default.uidProjectList;
                 // Only public projects are listed unless this is set to true.
                 bool showAll = false;
 

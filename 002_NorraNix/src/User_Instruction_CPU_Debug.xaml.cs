@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Xml.Serialization;
-using NetworkControlLibrary;
 
 namespace NorraNix
 {

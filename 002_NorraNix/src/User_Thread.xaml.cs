@@ -11,7 +11,7 @@ using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.Input;
 using EDLClassLib;
 using Telerik.Windows.Controls.DragDrop;
-using TestFramework;
+using static NorraNix.TestFramework;
 using NLog;
 using System.Data.SqlTypes;
 

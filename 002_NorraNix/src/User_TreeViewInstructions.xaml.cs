@@ -10,7 +10,7 @@ using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.Input;
 using EDLClassLib;
 using Telerik.Windows.Controls.DragDrop;
-using TestFramework;
+using static NorraNix.TestFramework;
 
 namespace NorraNix
 {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 
-using TestFramework;
+using static NorraNix.TestFramework;
 
 namespace NorraNix
 {
