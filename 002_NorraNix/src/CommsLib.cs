@@ -163,13 +163,21 @@ namespace NorraNix
         {
           // Any exception from the driver update is treated as fatal for the whole app, not
           // retried on the next tick.
-          MyUtils.WarningDialog("Exception during CommsLib Tick - App will now terminate");
-          System.Windows.Application.Current.Shutdown(1);	// Care: 1, ie not the recommended 0 for exit code :P
+          Terminate();
         }
         // Reached on both the success and the catch path, so the flag never stays true after a
         // tick.
         NorraNix.CommsLib.ticking = false;
       }
+    }
+    /// <summary>
+    /// Warns, then shuts the app down on its UI thread, the only thread Shutdown may run on.
+    /// </summary>
+    private static void Terminate()
+    {
+      MyUtils.WarningDialog("Exception during CommsLib Tick - App will now terminate");
+      System.Windows.Application app = System.Windows.Application.Current;
+      app.Dispatcher.BeginInvoke(new Action(() => app.Shutdown(1)));	// Care: 1, ie not the recommended 0 for exit code :P
     }
     //##############################################################################
     private class NativeMethods

@@ -39,8 +39,8 @@ namespace NorraNix
             Title = MyUtils.GetProductName();
 
             Log.Init();
+            LogToMainPane();
 
-            UpdateMenus();
             TestFramework.BuildInstructionList();
             Reset();
 
@@ -49,11 +49,36 @@ namespace NorraNix
             if ((Keyboard.Modifiers & ModifierKeys.Shift) == 0)
                 LoadWindowState();
 
+            // The recent-file menu is built once LoadWindowState has loaded the list.
+            UpdateMenus();
+
             Closing += new System.ComponentModel.CancelEventHandler(Window_Closing);
             SizeChanged += new SizeChangedEventHandler(Window_SizeChanged);
             LocationChanged += new EventHandler(Window_LocationChanged);
 
             Loaded += new RoutedEventHandler(Window_Loaded);  
+        }
+
+        /// <summary>
+        /// Every line of the log (Log.logger) is also shown in the main Log pane, coloured by its
+        /// level.
+        /// </summary>
+        private void LogToMainPane()
+        {
+            NLog.Config.LoggingConfiguration config = LogManager.Configuration ?? new NLog.Config.LoggingConfiguration();
+            NLog.Targets.MethodCallTarget target = new NLog.Targets.MethodCallTarget("logMain", (logEvent, parameters) =>
+            {
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    System.Windows.Documents.TextPointer end = richTextBox_LogMain.Document.ContentEnd;
+                    System.Windows.Documents.TextRange range = new System.Windows.Documents.TextRange(end, end);
+                    range.Text = logEvent.FormattedMessage + "\r";
+                    range.ApplyPropertyValue(System.Windows.Documents.TextElement.ForegroundProperty, Log.TextColour(logEvent.Level));
+                    richTextBox_LogMain.ScrollToEnd();
+                }));
+            });
+            config.AddRule(LogLevel.Trace, LogLevel.Fatal, target);
+            LogManager.Configuration = config;
         }
 
         private static void MyHandler(object sender, UnhandledExceptionEventArgs args)
@@ -96,6 +121,9 @@ namespace NorraNix
                         filename = args[1];
                     else
                         filename = recentFileManager.MostRecentFilename();
+
+                    if (filename != null)
+                        Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => { FileOpenFunc(filename); }));
                 }
             }
         }
@@ -377,7 +405,9 @@ namespace NorraNix
                     using (StreamWriter sr = new StreamWriter(mem))
                     {
                         sr.Write(strLayout);
+                        sr.Flush();
                         mem.Position = 0;
+                        radDocking1.LoadLayout(mem);
                     }
                 }
             }

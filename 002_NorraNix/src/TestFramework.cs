@@ -578,17 +578,17 @@ namespace NorraNix
 			}
 
 			/// <summary>
-			/// Returns true when the edit must be rejected: a bad label, or a name now shared with
-			/// another thread. The count is above 1 because the edited item counts itself.
+			/// Returns true when the edited name is valid: a good label not shared with another
+			/// thread. The count may be 1 because the edited item counts itself.
 			/// </summary>
 			public bool ValidateEdit(TestThread item)
 			{
 				if(Global.IsBadLabel(item.Name))
 				{
-					return true;
+					return false;
 				}
 
-				return ContainsName(item.Name) > 1;
+				return ContainsName(item.Name) <= 1;
 			}
 
 			public int ContainsName(string name)
@@ -971,10 +971,10 @@ namespace NorraNix
 			{
 				if(Global.IsBadLabel(item.Name))
 				{
-					return true;
+					return false;
 				}
 
-				return ContainsName(item.Name) > 1;
+				return ContainsName(item.Name) <= 1;
 			}
 
 			public bool IsRunnable()
@@ -1003,8 +1003,8 @@ namespace NorraNix
 
 			/// <summary>
 			/// runNum is the count of completed runs; this stores the 1-based number of the run now
-			/// starting. Each run opens a new timestamped log file. Thread index i becomes the
-			/// comms channel, so thread order inside a test decides channel numbers.
+			/// starting. Each run opens a new timestamped log file. Every thread of every active
+			/// test gets its own comms channel, numbered in order.
 			/// </summary>
 			public void StartTests(int runNum)
 			{
@@ -1014,6 +1014,8 @@ namespace NorraNix
 
 				Log.logger.Info("########## Test run {0} of {1} started ##########", this.runNum, runsMax);
 
+				int				channel = 0;
+
 				foreach(Test t in Children)
 				{
 					if(t.IsActive)
@@ -1021,7 +1023,7 @@ namespace NorraNix
 						for(int i = 0; i < t.TestThreads.Children.Count; i++)
 						{
 							TestThread	tt = t.TestThreads.Children[i];
-							tt.PreRun(i);
+							tt.PreRun(channel++);
 						}
 					}
 				}
@@ -1754,9 +1756,9 @@ namespace NorraNix
 							// Test.Thread.Label). The jump swaps in that thread's
 							// InstructionCollection, but variables still resolve against this
 							// processor.
-							if(this.parentTestThread != destination.TestThread)
+							if(this.code != destination.TestThread.Children)
 							{
-								this.code = destination.TestThread.Processor.code;
+								this.code = destination.TestThread.Children;
 							}
 
 							// Labels hold the index after the Label instruction (i + 1), so the
@@ -1885,7 +1887,13 @@ namespace NorraNix
 									}
 								}
 
-								data = String.Format(ps[0], sa);
+								// The format is a quoted string immediate, as in the plain form.
+								var			fmtVar = new VariableSrc(this, ps[0]);
+
+								if(fmtVar.IsString)
+								{
+									data = String.Format(((VariableString)fmtVar.Value).Data, sa);
+								}
 							}
 							else
 							{
@@ -2019,11 +2027,13 @@ namespace NorraNix
 						{
 							Error(String.Format("Network OpenChannel({0},{1},{2}) failed", channel, newip, port));
 						}
+						else
+						{
+							Info(String.Format("Network OpenChannel({0},{1},{2}) suceeded", channel, newip, port));
 
-						Info(String.Format("Network OpenChannel({0},{1},{2}) suceeded", channel, newip, port));
-
-						ip = newip;
-						platform = o.Platform;
+							ip = newip;
+							platform = o.Platform;
+						}
 					}
 
 					if(instruction is Instruction_Network_Reboot)
@@ -2071,8 +2081,9 @@ namespace NorraNix
 								}
 
 								// The state advances even on failure, so the next tick goes to the
-								// polling state regardless.
+								// polling state regardless, on this same instruction.
 								rebootState++;
+								RemainHere();
 							}
 							break;
 						case 1:
@@ -2190,9 +2201,9 @@ namespace NorraNix
 				{
 					callStack.Push(new CallData(code, pc));
 
-					if(parentTestThread != vLab.TestThread)
+					if(code != vLab.TestThread.Children)
 					{
-						code = vLab.TestThread.Processor.code;
+						code = vLab.TestThread.Children;
 					}
 
 					pc = vLab.Value();
@@ -2437,7 +2448,19 @@ namespace NorraNix
 
 				public VariableSrc(ThreadProcessor parent, string text)
 				{
-					parent.SplitLabel(text, out varTest, out varTestThread, out varName);
+					bool		immediateIsString;
+
+					// An immediate such as 1.5 or "a.b" is taken whole, before any split on '.'.
+					if(ChkImmediate(text, out immediateIsString))
+					{
+						varTest = parent.parentTest;
+						varTestThread = parent.parentTestThread;
+						varName = text;
+					}
+					else
+					{
+						parent.SplitLabel(text, out varTest, out varTestThread, out varName);
+					}
 
 					if(varName != null)
 					{
@@ -2600,14 +2623,15 @@ namespace NorraNix
 				}
 
 				/// <summary>
-				/// Resolves against the target thread's label table as built in its own PreRun, so
-				/// the target thread needs to have been prepared for this run.
+				/// Resolves against the target thread's own label table as built in its own PreRun,
+				/// wherever that thread is executing now, so the target thread needs to have been
+				/// prepared for this run.
 				/// </summary>
 				public int Value()
 				{
-					if(varTestThread.Processor.code.Labels.ContainsKey(varName))
+					if(varTestThread.Children.Labels.ContainsKey(varName))
 					{
-						return varTestThread.Processor.code.Labels[varName];
+						return varTestThread.Children.Labels[varName];
 					}
 
 					throw new ThreadProcessorException("Unknown destination label");

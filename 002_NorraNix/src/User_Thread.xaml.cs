@@ -134,7 +134,7 @@ namespace NorraNix
         dst = e.TargetDropItem.Item;
       }
 
-      OpData opd = new OpData(Global.DragSourceTree, src, TreeSourceFlags.Test, dst, e.DropPosition);
+      OpData opd = new OpData(Global.DragSourceTree, src, TreeSourceFlags.TestThread, dst, e.DropPosition);
       
       // Dropping an item onto itself within the same tree leaves the thread unchanged.
       if ((opd.SrcTree == opd.DstTree) && (opd.SrcItem == opd.DstItem))
