@@ -93,34 +93,6 @@ namespace Telerik.Windows.Controls
             }
         }
 
-        protected override void OnVisualChildrenChanged(DependencyObject visualAdded, DependencyObject visualRemoved)
-        {
-            base.OnVisualChildrenChanged(visualAdded, visualRemoved);
-            RadSplitContainer container = visualAdded as RadSplitContainer;
-            if (container != null && container != documentHost && container.InitialPosition.HasValue)
-            {
-                switch (container.InitialPosition.Value)
-                {
-                    case DockState.DockedLeft:
-                        SetDock(container, Dock.Left);
-                        container.Width = 260;
-                        break;
-                    case DockState.DockedRight:
-                        SetDock(container, Dock.Right);
-                        container.Width = 260;
-                        break;
-                    case DockState.DockedTop:
-                        SetDock(container, Dock.Top);
-                        container.Height = 200;
-                        break;
-                    default:
-                        SetDock(container, Dock.Bottom);
-                        container.Height = 200;
-                        break;
-                }
-            }
-        }
-
         /// <summary>
         /// Asks the PreviewClose handlers, then closes the pane unless one of them handled it.
         /// </summary>
@@ -217,12 +189,43 @@ namespace Telerik.Windows.Controls
     /// </summary>
     public class RadSplitContainer : ItemsControl
     {
+        private DockState? initialPosition;
+
         public RadSplitContainer()
         {
             ItemsPanel = new ItemsPanelTemplate(new FrameworkElementFactory(typeof(UniformGrid)));
         }
 
-        public DockState? InitialPosition { get; set; }
+        /// <summary>
+        /// The side of the docking host the container docks to, with a fixed width or height.
+        /// </summary>
+        public DockState? InitialPosition
+        {
+            get { return initialPosition; }
+            set
+            {
+                initialPosition = value;
+                switch (value)
+                {
+                    case DockState.DockedLeft:
+                        DockPanel.SetDock(this, Dock.Left);
+                        Width = 260;
+                        break;
+                    case DockState.DockedRight:
+                        DockPanel.SetDock(this, Dock.Right);
+                        Width = 260;
+                        break;
+                    case DockState.DockedTop:
+                        DockPanel.SetDock(this, Dock.Top);
+                        Height = 200;
+                        break;
+                    case DockState.DockedBottom:
+                        DockPanel.SetDock(this, Dock.Bottom);
+                        Height = 200;
+                        break;
+                }
+            }
+        }
     }
 
     /// <summary>
