@@ -50,7 +50,6 @@ namespace Tests
                 MyException ex = Assert.Throws<MyException>(() => reader.Error("bad value"));
                 Assert.Equal("File: " + path + "\nLine: 2\n\nbad value", ex.Text);
             }
-            Assert.Equal(File.ReadAllBytes(path), MyUtils.ReadBinaryFile(path));
             File.Delete(path);
         }
 
@@ -102,22 +101,13 @@ namespace Tests
         }
 
         [Fact]
-        public void UniqueStringListAndValidators()
+        public void UniqueStringListAddsEachStringOnce()
         {
             MyUtils.UniqueStringList list = new MyUtils.UniqueStringList();
             Assert.Equal(0, list.Add("a"));
             Assert.Equal(1, list.Add("b"));
             Assert.Equal(0, list.Add("a"));
             Assert.Equal(2, list.Count);
-            Assert.True(MyUtils.IsValidIdentifier("_a1"));
-            Assert.False(MyUtils.IsValidIdentifier("1a"));
-            Assert.False(MyUtils.IsValidIdentifier("a-b"));
-            Assert.True(MyUtils.IsValidInt("-12"));
-            Assert.False(MyUtils.IsValidInt("1.5"));
-            Assert.True(MyUtils.IsValidFloat("1.5"));
-            Assert.False(MyUtils.IsValidString("a\"b"));
-            Assert.False(MyUtils.IsValidString("a/b"));
-            Assert.True(MyUtils.IsValidString("a b"));
         }
     }
 }

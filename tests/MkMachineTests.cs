@@ -69,6 +69,7 @@ namespace Tests
             label.LabelType = LabelClass.LabelValueDataTypes.Str;
             Assert.True(label.ValidateNewLabelValue("some text"));
             Assert.False(label.ValidateNewLabelValue("a\"b"));
+            Assert.False(label.ValidateNewLabelValue(""));
         }
 
         [Fact]

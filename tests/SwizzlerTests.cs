@@ -16,6 +16,12 @@ namespace Tests
             // Row y of the picture is row y of tile 0 (4 bytes) then row y of tile 1.
             Assert.Equal(new byte[] { 0, 1, 2, 3, 32, 33, 34, 35 }, Slice(dst, 0, 8));
             Assert.Equal(new byte[] { 28, 29, 30, 31, 60, 61, 62, 63 }, Slice(dst, 56, 8));
+
+            // 1x8: each row is a byte of its own, holding the row's one texel in its high nibble.
+            for (int y = 0; y < 8; y++) src[4 * y] = (byte)(0x10 * (y + 1));
+            dst = new byte[32];
+            Class1.DeSwizzleTexture_Mg(dst, src, 1, 8, GXTexFmt.GX_TF_I4);
+            Assert.Equal(new byte[] { 0x10, 0x20, 0x30, 0x40, 0x50, 0x60, 0x70, 0x80 }, Slice(dst, 0, 8));
         }
 
         [Fact]

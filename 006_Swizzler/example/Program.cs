@@ -12,15 +12,28 @@ namespace DecodeTexture
     {
         public static int Main(string[] args)
         {
+            const string usage = "usage: DecodeTexture in.dat FORMAT WIDTH HEIGHT out.raw";
             if (args.Length != 5)
             {
-                Console.Error.WriteLine("usage: DecodeTexture in.dat FORMAT WIDTH HEIGHT out.raw");
+                Console.Error.WriteLine(usage);
                 return 2;
             }
             byte[] data = File.ReadAllBytes(args[0]);
             GXTexFmt format = (GXTexFmt)Enum.Parse(typeof(GXTexFmt), args[1]);
             int width = int.Parse(args[2]);
             int height = int.Parse(args[3]);
+            // The decoders read whole tiles: 8x8 texels at 4 bits (CMPR, marked as 1 bit, too), 8x4
+            // at 8 bits, 4x4 at 16 and 32 bits.
+            int bits = Math.Max(4, (int)Module1.GetGXBitsPerPixel((swizzle.GXTexFmt)(int)format));
+            int tileW = bits <= 8 ? 8 : 4;
+            int tileH = bits == 4 ? 8 : 4;
+            long needed = (long)((width + tileW - 1) / tileW * tileW) * ((height + tileH - 1) / tileH * tileH) * bits / 8;
+            if (data.Length < needed)
+            {
+                Console.Error.WriteLine(args[0] + " holds " + data.Length + " bytes, " + format + " " + width + "x" + height + " needs " + needed);
+                Console.Error.WriteLine(usage);
+                return 2;
+            }
             if (format != GXTexFmt.GX_TF_I4 && format != GXTexFmt.GX_TF_CMPR)
             {
                 Class1.ByteSwapBuffer_Mg(data);

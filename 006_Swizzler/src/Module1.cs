@@ -660,6 +660,7 @@ internal partial class Module1
             return result;
         }
         uint srcIndex = 0u;
+        int dstRowBytes = (p_uiTextureWidth + 1) / 2;
         for (ushort tileY = 0; tileY < p_uiTextureHeight; tileY = (ushort)(tileY + 8))
         {
             for (ushort tileX = 0; tileX < p_uiTextureWidth; tileX = (ushort)(tileX + 8))
@@ -667,12 +668,13 @@ internal partial class Module1
                 for (ushort y = 0; y < 8; y++)
                 {
                     // A source byte holds two texels, so an 8x8 tile is 32 bytes and the
-                    // destination stays packed at two texels a byte, high nibble first.
+                    // destination stays packed at two texels a byte, high nibble first, each row
+                    // starting on a byte of its own (an odd width leaves the last low nibble over).
                     for (ushort x = 0; x < 8; x = (ushort)(x + 2))
                     {
                         if (x + tileX < p_uiTextureWidth && y + tileY < p_uiTextureHeight)
                         {
-                            p_pDstTexBuffer[(p_uiTextureWidth * (y + tileY) + x + tileX) / 2] = p_pSrcTexBuffer[srcIndex];
+                            p_pDstTexBuffer[dstRowBytes * (y + tileY) + (x + tileX) / 2] = p_pSrcTexBuffer[srcIndex];
                         }
                         srcIndex++;
                     }

@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 
 namespace EDLClassLib
 {
@@ -29,6 +30,10 @@ namespace EDLClassLib
       if (container == null)
       {
         return null;
+      }
+      if (container.ItemContainerGenerator.Status != GeneratorStatus.ContainersGenerated)
+      {
+        container.UpdateLayout();
       }
       TreeViewItem tvi = container.ItemContainerGenerator.ContainerFromItem(item) as TreeViewItem;
       if (tvi != null)

@@ -457,7 +457,8 @@ public partial class MyUtils
 
   public static bool IsValidString(string str)
   {
-    return (str.IndexOfAny(new char[] { '/', '"' }) < 0);
+    // An empty string is refused: its header line could not be read back.
+    return str.Length > 0 && (str.IndexOfAny(new char[] { '/', '"' }) < 0);
   }
 
   public static bool FilesAreEqual(string fileName1, string fileName2)

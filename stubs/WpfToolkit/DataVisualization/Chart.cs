@@ -1,6 +1,6 @@
-// Stand-in for the WPF Toolkit's Chart and ColumnSeries: draws each series' items as columns from
-// their IndependentValuePath and DependentValuePath, and raises the series' SelectionChanged for
-// the clicked column.
+// Stand-in for the WPF Toolkit's Chart and ColumnSeries: draws each series' items as columns, in
+// item order, as high as their DependentValuePath, and raises the series' SelectionChanged for the
+// clicked column.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -122,8 +122,8 @@ namespace System.Windows.Controls.DataVisualization.Charting
     }
 
     /// <summary>
-    /// One series of columns: an item's X from IndependentValuePath, its height from
-    /// DependentValuePath.
+    /// One series of columns: items are placed in their order, an item's height from
+    /// DependentValuePath (IndependentValuePath is not read).
     /// </summary>
     public class ColumnSeries : FrameworkContentElement
     {
