@@ -168,12 +168,13 @@ namespace RalvoRia
 
         /// <summary>
         /// Paints the polygons of the given blocks, after restoring those of the last selection.
+        /// A block the trees' selection holds twice is painted once, so its own colour is kept.
         /// </summary>
         public void SelectMemBlocks(List<Mem.MemBlock> blocks)
         {
             selectedItemManager.Restore();
             selectedItemManager.Clear();
-            foreach (Mem.MemBlock mb in blocks)
+            foreach (Mem.MemBlock mb in blocks.Distinct())
             {
                 selectedItemManager.Add(mb);
             }

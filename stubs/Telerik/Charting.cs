@@ -394,7 +394,7 @@ namespace Telerik.Windows.Controls
         public void ExportToImage(string fileName, BitmapEncoder encoder)
         {
             RenderTargetBitmap bitmap = new RenderTargetBitmap(Math.Max(1, (int)ActualWidth), Math.Max(1, (int)ActualHeight), 96, 96, PixelFormats.Pbgra32);
-            bitmap.Render(this);
+            bitmap.Render(AtOrigin());
             encoder.Frames.Add(BitmapFrame.Create(bitmap));
             using (FileStream stream = new FileStream(fileName, FileMode.Create))
             {
@@ -410,8 +410,23 @@ namespace Telerik.Windows.Controls
             }
             using (XpsDocument document = new XpsDocument(fileName, FileAccess.ReadWrite))
             {
-                XpsDocument.CreateXpsDocumentWriter(document).Write(this);
+                XpsDocument.CreateXpsDocumentWriter(document).Write(AtOrigin());
             }
+        }
+
+        /// <summary>
+        /// The chart drawn at (0, 0): rendering the chart itself would place it at its offset in
+        /// its parent.
+        /// </summary>
+        private Visual AtOrigin()
+        {
+            Rect bounds = new Rect(0, 0, ActualWidth, ActualHeight);
+            DrawingVisual visual = new DrawingVisual();
+            using (DrawingContext context = visual.RenderOpen())
+            {
+                context.DrawRectangle(new VisualBrush(this) { Viewbox = bounds, ViewboxUnits = BrushMappingMode.Absolute }, null, bounds);
+            }
+            return visual;
         }
 
         /// <summary>

@@ -395,6 +395,15 @@ namespace Telerik.Windows.Controls
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The user's toggle of a row: raises RowIsExpandedChanged, which the expansions the code
+        /// makes do not.
+        /// </summary>
+        internal void ToggleExpanded(object item, bool value)
+        {
+            SetExpanded(item, value);
             if (RowIsExpandedChanged != null)
             {
                 RowIsExpandedChanged(this, new RowEventArgs(item));
@@ -571,7 +580,7 @@ namespace Telerik.Windows.Controls
             RadTreeListView tree = Tree;
             if (tree != null)
             {
-                tree.SetExpanded(DataContext, IsChecked == true);
+                tree.ToggleExpanded(DataContext, IsChecked == true);
                 Update();
             }
         }
