@@ -91,6 +91,12 @@ namespace Tests
                     Assert.NotEqual(0, comms.ChannelRead(3, read));
                     Assert.Equal("a,b", read.ToString());
                     Assert.Equal(0, comms.ChannelRead(3, read));
+
+                    // A line written just before the channel closes still reaches the peer.
+                    Assert.NotEqual(0, comms.ChannelWrite(3, "bye"));
+                    comms.CloseChannel(3);
+                    got = stream.Read(buffer, 0, buffer.Length);
+                    Assert.Equal("bye\n", Encoding.ASCII.GetString(buffer, 0, got));
                 }
                 Assert.Equal(0, comms.OpenChannel(4, "not an address", port));
             }

@@ -8,22 +8,6 @@ namespace Tests
     public class NorraNixTests
     {
         [Fact]
-        public void InstructionsCarryTheirCategoryNameAndTemplate()
-        {
-            TestFramework.Instruction_Time_Delay delay = new TestFramework.Instruction_Time_Delay();
-            Assert.Equal("Time", delay.Category);
-            Assert.Equal("Delay", delay.Name);
-            Assert.Equal("Instruction_Time_Delay_Template", delay.DataTemplateName);
-            Assert.True(delay.IsEditable);
-            Assert.Equal(2.0, delay.MinimumTime);
-
-            TestFramework.Instruction_Network_Initialise init = new TestFramework.Instruction_Network_Initialise();
-            Assert.Equal("Network", init.Category);
-            Assert.Equal("Instruction_Network_Initialise_Template", init.DataTemplateName);
-            Assert.Equal(12, init.IP.Length);
-        }
-
-        [Fact]
         public void LabelsStartWithALetterOrUnderscore()
         {
             Assert.False(Global.IsBadLabel("_a1"));

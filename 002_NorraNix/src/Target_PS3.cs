@@ -7,7 +7,8 @@ namespace NorraNix
 {
   /// <summary>
   /// Runs jobs on PS3 targets one at a time on a worker thread, so that a slow target never holds
-  /// up the UI thread; the caller polls IsJobDone and then reads the job's error state.
+  /// up the UI thread; the caller polls IsJobDone and then reads the job's error state. The worker
+  /// starts with the first job queued and ends when the queue is empty.
   /// </summary>
   public class Target_PS3 : IDisposable
   {
@@ -46,13 +47,6 @@ namespace NorraNix
     private bool disposed;
     private int jobsPending;
 
-    public Target_PS3()
-    {
-      worker = new Thread(WorkerLoop);
-      worker.IsBackground = true;
-      worker.Start();
-    }
-
     /// <summary>
     /// 0 when the last finished job succeeded, 1 when it failed.
     /// </summary>
@@ -77,7 +71,12 @@ namespace NorraNix
         }
         jobs.Enqueue(job);
         jobsPending++;
-        Monitor.Pulse(jobs);
+        if (worker == null)
+        {
+          worker = new Thread(WorkerLoop);
+          worker.IsBackground = true;
+          worker.Start();
+        }
       }
       info = string.Empty;
       return true;
@@ -101,12 +100,9 @@ namespace NorraNix
         Job job;
         lock (jobs)
         {
-          while (jobs.Count == 0 && !disposed)
+          if (jobs.Count == 0 || disposed)
           {
-            Monitor.Wait(jobs);
-          }
-          if (disposed)
-          {
+            worker = null;
             return;
           }
           job = jobs.Dequeue();
@@ -138,7 +134,6 @@ namespace NorraNix
         disposed = true;
         jobs.Clear();
         jobsPending = 0;
-        Monitor.Pulse(jobs);
       }
     }
   }

@@ -1754,16 +1754,14 @@ namespace NorraNix
 
 							// A label may live in another thread's code (Thread.Label or
 							// Test.Thread.Label). The jump swaps in that thread's
-							// InstructionCollection, but variables still resolve against this
-							// processor.
-							if(this.code != destination.TestThread.Children)
-							{
-								this.code = destination.TestThread.Children;
-							}
-
+							// InstructionCollection, once the label has resolved, but variables
+							// still resolve against this processor.
 							// Labels hold the index after the Label instruction (i + 1), so the
 							// jump lands on the first instruction past the label.
-							this.pc = destination.Value();
+							int			target = destination.Value();
+
+							this.code = destination.Code;
+							this.pc = target;
 						}
 					}
 
@@ -2056,6 +2054,7 @@ namespace NorraNix
 								if(ip == null)
 								{
 									Error("Network not initialised");
+									break;
 								}
 
 								Info(String.Format("Network Reboot started...", ""));
@@ -2073,17 +2072,23 @@ namespace NorraNix
 								case "Sony PlayStation 3":
 									state = target_PS3.AddJob(new Target_PS3.Job_Reboot(ip, path, param), out info);
 									break;
+								default:
+									state = false;
+									info = "unknown platform " + platform;
+									break;
 								}
 
 								if(!state)
 								{
 									Error("Network Reboot: failed: " + info);
 								}
-
-								// The state advances even on failure, so the next tick goes to the
-								// polling state regardless, on this same instruction.
-								rebootState++;
-								RemainHere();
+								else
+								{
+									// Only a reboot that started is polled for, from the next tick
+									// on this same instruction.
+									rebootState++;
+									RemainHere();
+								}
 							}
 							break;
 						case 1:
@@ -2199,14 +2204,12 @@ namespace NorraNix
 				// not jump.
 				if(callStack.Count < 100)
 				{
+					int			target = vLab.Value();
+
 					callStack.Push(new CallData(code, pc));
 
-					if(code != vLab.TestThread.Children)
-					{
-						code = vLab.TestThread.Children;
-					}
-
-					pc = vLab.Value();
+					code = vLab.Code;
+					pc = target;
 				}
 				else
 				{
@@ -2450,7 +2453,10 @@ namespace NorraNix
 				{
 					bool		immediateIsString;
 
-					// An immediate such as 1.5 or "a.b" is taken whole, before any split on '.'.
+					// Substitution comes first; an immediate such as 1.5 or "a.b" is then taken
+					// whole, before any split on '.'.
+					text = parent.Subst(text);
+
 					if(ChkImmediate(text, out immediateIsString))
 					{
 						varTest = parent.parentTest;
@@ -2605,6 +2611,7 @@ namespace NorraNix
 				private Test varTest;
 				private TestThread varTestThread;
 				private string varName;
+				private InstructionCollection varCode;
 
 				public Test Test
 				{
@@ -2623,15 +2630,26 @@ namespace NorraNix
 				}
 
 				/// <summary>
-				/// Resolves against the target thread's own label table as built in its own PreRun,
-				/// wherever that thread is executing now, so the target thread needs to have been
-				/// prepared for this run.
+				/// The code the label lives in: for a plain label the code that was running when
+				/// it was named, for Thread.Label or Test.Thread.Label that thread's own code.
+				/// </summary>
+				public InstructionCollection Code
+				{
+					get
+					{
+						return varCode;
+					}
+				}
+
+				/// <summary>
+				/// Resolves against the label table of Code as built in its thread's PreRun, so
+				/// that thread needs to have been prepared for this run.
 				/// </summary>
 				public int Value()
 				{
-					if(varTestThread.Children.Labels.ContainsKey(varName))
+					if(varCode.Labels.ContainsKey(varName))
 					{
-						return varTestThread.Children.Labels[varName];
+						return varCode.Labels[varName];
 					}
 
 					throw new ThreadProcessorException("Unknown destination label");
@@ -2660,6 +2678,8 @@ namespace NorraNix
 					{
 						throw new ThreadProcessorException("Invalid destination label test name");
 					}
+
+					varCode = parent.Subst(text).IndexOf('.') < 0 ? parent.code : varTestThread.Children;
 				}
 			}
 

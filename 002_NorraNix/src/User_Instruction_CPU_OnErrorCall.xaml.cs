@@ -11,7 +11,7 @@ namespace NorraNix
         public User_Instruction_CPU_OnErrorCall()
         {
             // InitializeComponent builds the element tree from the paired XAML; without it the
-            // control has no Grid.
+            // control has no Label field.
             InitializeComponent();
         }
     }

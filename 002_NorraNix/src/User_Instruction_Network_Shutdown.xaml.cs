@@ -10,8 +10,8 @@ namespace NorraNix
     {
         public User_Instruction_Network_Shutdown()
         {
-            // InitializeComponent loads the paired XAML, here a single empty Grid; skipping it
-            // leaves no content.
+            // InitializeComponent loads the paired XAML, here the instruction's common part alone;
+            // skipping it leaves no content.
             InitializeComponent();
         }
     }

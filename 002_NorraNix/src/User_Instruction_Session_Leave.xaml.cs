@@ -10,8 +10,8 @@ namespace NorraNix
     {
         public User_Instruction_Session_Leave()
         {
-            // InitializeComponent loads the paired XAML markup, an empty Grid, into this control's
-            // content.
+            // InitializeComponent loads the paired XAML markup, the common part and the Game ID
+            // field, into this control's content.
             InitializeComponent();
         }
     }

@@ -10,7 +10,7 @@ namespace NorraNix
     {
         public User_Instruction_Message_Read()
         {
-            // Loads the paired XAML markup, which declares no child elements.
+            // Loads the paired XAML markup, which declares the instruction's common part alone.
             InitializeComponent();
         }
     }

@@ -10,7 +10,7 @@ namespace NorraNix
     {
         public User_Instruction_Message_Write()
         {
-            // Loads the paired XAML markup, which declares no child elements.
+            // Loads the paired XAML markup: the common part and the Text field.
             InitializeComponent();
         }
     }

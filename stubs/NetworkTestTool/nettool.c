@@ -1,7 +1,8 @@
 /* Stand-in for the native network link of NorraNix (Utility_NetworkTestToolDLL): the exports
    CommsLib calls, over real TCP channels. A channel connects without blocking; ChannelWrite queues
    a line, and Update (CommsLib calls it every 500 ms) completes connections, sends the queued
-   lines and receives whole lines for ChannelRead. Built by .ci/run with gcc. */
+   lines and receives whole lines for ChannelRead; closing a channel first sends what is still queued.
+   Built by .ci/run with gcc. */
 #include <errno.h>
 #include <fcntl.h>
 #include <netinet/in.h>
@@ -11,6 +12,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <sys/socket.h>
+#include <sys/time.h>
 #include <unistd.h>
 
 #define MAX_CHANNELS 64
@@ -61,10 +63,28 @@ static int CountLines(const char *buf, size_t len)
     return lines;
 }
 
+static void SendQueued(Channel *c)
+{
+    while (c->active && c->outLen > 0)
+    {
+        ssize_t sent = send(c->fd, c->out, c->outLen, MSG_NOSIGNAL);
+        if (sent <= 0)
+            break;
+        Drop(c->out, &c->outLen, (size_t)sent);
+    }
+}
+
 static void Close(Channel *c)
 {
     if (c->fd > 0)
+    {
+        /* What is queued goes out first, waiting at most a second for room to send it. */
+        struct timeval wait = { 1, 0 };
+        fcntl(c->fd, F_SETFL, fcntl(c->fd, F_GETFL, 0) & ~O_NONBLOCK);
+        setsockopt(c->fd, SOL_SOCKET, SO_SNDTIMEO, &wait, sizeof(wait));
+        SendQueued(c);
         close(c->fd);
+    }
     free(c->out);
     free(c->in);
     memset(c, 0, sizeof(*c));
@@ -156,13 +176,7 @@ void NetToolDLL_Update(void)
         }
         if (!c->active)
             continue;
-        while (c->outLen > 0)
-        {
-            ssize_t sent = send(c->fd, c->out, c->outLen, MSG_NOSIGNAL);
-            if (sent <= 0)
-                break;
-            Drop(c->out, &c->outLen, (size_t)sent);
-        }
+        SendQueued(c);
         for (;;)
         {
             char data[4096];

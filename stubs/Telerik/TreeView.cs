@@ -434,6 +434,7 @@ namespace Telerik.Windows.Controls
     {
         private TextBox editor;
         private string oldText;
+        private DataTemplate oldTemplate;
 
         /// <summary>
         /// The data item this container shows.
@@ -457,8 +458,9 @@ namespace Telerik.Windows.Controls
         }
 
         /// <summary>
-        /// While set, the header is a text box holding the item's text; leaving it with Enter or
-        /// the focus applies the text and asks PreviewEdited, Escape cancels.
+        /// While set, the header is a text box holding the item's text, shown in place of the
+        /// header template; leaving it with Enter or the focus applies the text and asks
+        /// PreviewEdited, Escape cancels.
         /// </summary>
         public bool IsInEditMode
         {
@@ -486,6 +488,8 @@ namespace Telerik.Windows.Controls
                         if (e.Key == Key.Escape) { CancelEdit(); e.Handled = true; }
                     };
                     editor.LostKeyboardFocus += (s, e) => Commit();
+                    oldTemplate = HeaderTemplate;
+                    HeaderTemplate = null;
                     Header = editor;
                     editor.Loaded += (s, e) => { editor.Focus(); editor.SelectAll(); };
                 }
@@ -505,13 +509,22 @@ namespace Telerik.Windows.Controls
             {
                 return;
             }
-            editor = null;
             RadTreeView tree = Tree;
             if (tree != null)
             {
                 tree.SetText(Item, oldText);
             }
+            EndEdit();
+        }
+
+        /// <summary>
+        /// Shows the item through its header template again.
+        /// </summary>
+        private void EndEdit()
+        {
+            editor = null;
             Header = Item;
+            HeaderTemplate = oldTemplate;
         }
 
         private void Commit()
@@ -527,8 +540,7 @@ namespace Telerik.Windows.Controls
             tree.RaiseEvent(edited);
             if (editor == box)
             {
-                editor = null;
-                Header = Item;
+                EndEdit();
             }
         }
 
@@ -710,6 +722,43 @@ namespace Telerik.Windows.Controls
             showing = true;
             Text = Format(Value);
             showing = false;
+        }
+
+        /// <summary>
+        /// A typed digit fills the first '#' place at or after the caret, which then moves past
+        /// it; other typed characters are dropped.
+        /// </summary>
+        protected override void OnPreviewTextInput(TextCompositionEventArgs e)
+        {
+            base.OnPreviewTextInput(e);
+            if (Mask == null || e.Handled)
+            {
+                return;
+            }
+            e.Handled = true;
+            int place = Mask.IndexOf('#', Math.Min(CaretIndex, Mask.Length));
+            if (place < 0 || e.Text.Length != 1 || !char.IsDigit(e.Text[0]))
+            {
+                return;
+            }
+            char[] text = Format(Value).ToCharArray();
+            text[place] = e.Text[0];
+            string digits = string.Empty;
+            for (int i = 0; i < Mask.Length; i++)
+            {
+                if (Mask[i] == '#')
+                {
+                    digits += text[i];
+                }
+            }
+            digits = digits.TrimEnd('_');
+            RadMaskedTextBoxValueChangingEventArgs changing = new RadMaskedTextBoxValueChangingEventArgs(ValueChangingEvent, this, digits, new string(text));
+            RaiseEvent(changing);
+            if (!changing.Handled)
+            {
+                Value = digits;
+            }
+            CaretIndex = changing.Handled ? place : place + 1;
         }
 
         protected override void OnTextChanged(TextChangedEventArgs e)
