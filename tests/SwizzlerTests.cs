@@ -25,6 +25,26 @@ namespace Tests
         }
 
         [Fact]
+        public unsafe void Swizzle4BitPacksTwoTexelsAByteIntoTilesTheDeswizzlerReads()
+        {
+            // 16x8, a texel a byte: the swizzled texture is two 32-byte tiles, and deswizzling it
+            // gives the picture packed at two texels a byte.
+            byte[] src = new byte[128];
+            byte[] packed = new byte[64];
+            for (int i = 0; i < src.Length; i++) src[i] = (byte)((i + i / 16) & 0xF);
+            for (int i = 0; i < packed.Length; i++) packed[i] = (byte)(src[2 * i] << 4 | src[2 * i + 1]);
+            byte[] swizzled = new byte[128];
+            fixed (byte* pDst = swizzled, pSrc = src)
+            {
+                Assert.True(Module1.SwizzleTexture(pDst, pSrc, 16, 8, swizzle.GXTexFmt.kGXTF_I4));
+            }
+            Assert.Equal(new byte[64], Slice(swizzled, 64, 64));
+            byte[] dst = new byte[64];
+            Class1.DeSwizzleTexture_Mg(dst, swizzled, 16, 8, GXTexFmt.GX_TF_I4);
+            Assert.Equal(packed, dst);
+        }
+
+        [Fact]
         public void DeSwizzle8BitUntilesEightByFourTiles()
         {
             byte[] src = new byte[64];

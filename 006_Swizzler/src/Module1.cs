@@ -625,12 +625,15 @@ internal partial class Module1
             {
                 for (ushort y = 0; y < 8; y++)
                 {
-                    for (ushort x = 0; x < 8; x++)
+                    // Two source texels (a byte each) make one byte, high nibble first, so a tile
+                    // is 32 bytes; an odd width's last texel leaves the low nibble 0.
+                    for (ushort x = 0; x < 8; x = (ushort)(x + 2))
                     {
                         if (x + tileX < p_uiTextureWidth && y + tileY < p_uiTextureHeight)
                         {
                             int srcIndex = p_uiTextureWidth * (y + tileY) + x + tileX;
-                            p_pDstTexBuffer[dstIndex] = (byte)((p_pSrcTexBuffer[srcIndex + 1] & 0xF) ^ (p_pSrcTexBuffer[srcIndex] << 4));
+                            int low = x + tileX + 1 < p_uiTextureWidth ? p_pSrcTexBuffer[srcIndex + 1] & 0xF : 0;
+                            p_pDstTexBuffer[dstIndex] = (byte)(low ^ (p_pSrcTexBuffer[srcIndex] << 4));
                         }
                         dstIndex++;
                     }
