@@ -134,9 +134,6 @@ public partial class MyUtils
         handleProcess.StartInfo.UseShellExecute = false;
         handleProcess.StartInfo.RedirectStandardOutput = true;
         handleProcess.Start();
-        // The output is read only after the process exits, so an output larger than the pipe
-        // buffer can keep it from exiting.
-        handleProcess.WaitForExit();
 
         // Get all the lines that have the pattern "pid:" from the output and collect
         // their process names
@@ -153,6 +150,10 @@ public partial class MyUtils
             info += lockers[0] + ", ";
           }
         }
+        // The output is read to its end first, so an output larger than the pipe buffer
+        // cannot keep the process from exiting.
+        handleProcess.WaitForExit();
+        handleProcess.Dispose();
       }
 
       return info;
@@ -279,10 +280,15 @@ public partial class MyUtils
     cmd.StartInfo.Arguments = "/C " + cmdString;
     cmd.Start();
 
-    // After the 10-second wait, a command still running makes ExitCode throw because the process
-    // has not exited.
-    cmd.WaitForExit(10 * 1000);   // wait up to 10 seconds
-    return cmd.ExitCode;
+    // A command still running after the 10-second wait is killed, so ExitCode can be read.
+    if (!cmd.WaitForExit(10 * 1000))   // wait up to 10 seconds
+    {
+      cmd.Kill();
+      cmd.WaitForExit();
+    }
+    int exitCode = cmd.ExitCode;
+    cmd.Dispose();
+    return exitCode;
   }
 
   /* string[] args = SplitArgString(commandLine, altDelimiters);
@@ -483,21 +489,20 @@ public partial class MyUtils
         int count = (int)Math.Ceiling((double)fileInfo1.Length / 8);
         byte[] buf1 = new byte[8];
         byte[] buf2 = new byte[8];
-        FileStream stream1 = fileInfo1.OpenRead();
-        FileStream stream2 = fileInfo2.OpenRead();
-        for (int i = 0; i < count; i++)
+        using (FileStream stream1 = fileInfo1.OpenRead())
+        using (FileStream stream2 = fileInfo2.OpenRead())
         {
-          stream1.Read(buf1, 0, 8);
-          stream2.Read(buf2, 0, 8);
-          if (BitConverter.ToInt64(buf1, 0) != BitConverter.ToInt64(buf2, 0))
+          for (int i = 0; i < count; i++)
           {
-            result = false;
-            break;
+            stream1.Read(buf1, 0, 8);
+            stream2.Read(buf2, 0, 8);
+            if (BitConverter.ToInt64(buf1, 0) != BitConverter.ToInt64(buf2, 0))
+            {
+              result = false;
+              break;
+            }
           }
         }
-
-        stream1.Close();
-        stream2.Close();
       }
     }
 
