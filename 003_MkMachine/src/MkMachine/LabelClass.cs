@@ -734,15 +734,17 @@ namespace MkMachine
                     label.DefaultValue = value;
                     label.DefineFlag = defineFlag;
 
-                    // options must not be null. The array is copied, so later changes to the
-                    // caller's array do not reach the label.
+                    // options must not be null; an empty array counts as one empty option, as the
+                    // template gives Int, Flt, Str and Def labels. The array is copied, so later
+                    // changes to the caller's array do not reach the label.
+                    if (options.Length == 0)
+                        options = new string[] { string.Empty };
                     int numOptions = options.Length;
                     label.OptionalValues = new string[numOptions];
                     options.CopyTo(label.OptionalValues, 0);
 
                     // There is one placeholder comment per option, so DG_Comment's option index
-                    // always has a matching entry. With an empty options array, Comments is empty
-                    // too.
+                    // always has a matching entry, and the first comment always exists.
                     label.Comments = new string[numOptions];
                     for (int i = 0; i < numOptions; i++)
                         label.Comments[i] = "** ADD COMMENT IN TEMPLATE FILE FOR " + name + " **";

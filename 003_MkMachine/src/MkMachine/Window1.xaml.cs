@@ -940,22 +940,26 @@ namespace MkMachine
 
 						// #fullpros
 						case "#FULLPROPS":
-							label.PropsType = LabelClass.LabelPropsTypes.FullProps;
+							if (label != null)
+								label.PropsType = LabelClass.LabelPropsTypes.FullProps;
 							break;
 
 						// #targetpros
 						case "#TARGETPROPS":
-							label.PropsType = LabelClass.LabelPropsTypes.TargetProps;
+							if (label != null)
+								label.PropsType = LabelClass.LabelPropsTypes.TargetProps;
 							break;
 
 						// #buildpros
 						case "#BUILDPROPS":
-							label.PropsType = LabelClass.LabelPropsTypes.BuildProps;
+							if (label != null)
+								label.PropsType = LabelClass.LabelPropsTypes.BuildProps;
 							break;
 
 						// #singleprop
 						case "#SINGLEPROP":
-							label.PropsType = LabelClass.LabelPropsTypes.SingleProp;
+							if (label != null)
+								label.PropsType = LabelClass.LabelPropsTypes.SingleProp;
 							break;
 
 						
@@ -1295,6 +1299,8 @@ namespace MkMachine
 				else
 				{
 					string templateFileName = Path.GetFullPath(projects.TemplateFileNames[projectIndex]);
+					file.Close();
+					File.Delete(tmpFileName);
 					throw new MyException(MyGlobals.BuildLabelName + " label must be defined in " + templateFileName);
 				}
 
@@ -1320,6 +1326,8 @@ namespace MkMachine
 				else
 				{
 					string templateFileName = Path.GetFullPath(projects.TemplateFileNames[projectIndex]);
+					file.Close();
+					File.Delete(tmpFileName);
 					throw new MyException(MyGlobals.MediaLabelName + " label must be defined in " + templateFileName);
 				}
 			}
