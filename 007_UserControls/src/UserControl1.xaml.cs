@@ -578,7 +578,7 @@ namespace UserControls
                 xform0.BeginAnimation(ScaleTransform.ScaleXProperty, MyAnimation.CreateAnimation(zoomNew), HandoffBehavior.Compose);
                 xform0.BeginAnimation(ScaleTransform.ScaleYProperty, MyAnimation.CreateAnimation(zoomNew), HandoffBehavior.Compose);
                 // Runs the mouse-move path again so that a pan in progress uses the new transform.
-                this.OnMouseMove(e);
+                ImageUC1_MouseMove(sender, e);
             }
         }
     }
