@@ -147,7 +147,13 @@ namespace JaltaVo
 
         public Window1()
         {
-            Properties.Settings.Default.Upgrade();
+            // Settings of an earlier version are taken over once, on this version's first start;
+            // SaveWindowState keeps the cleared flag.
+            if (Properties.Settings.Default.upgradeRequired)
+            {
+                Properties.Settings.Default.Upgrade();
+                Properties.Settings.Default.upgradeRequired = false;
+            }
             InitializeComponent();
             LoadWindowState();
             Closing += Window_Closing;
@@ -350,6 +356,13 @@ namespace JaltaVo
 
         private void FileOpenFunc(string captureFileName, bool useLoadCache)
         {
+            // The loading worker and its pool jobs use the shared collections until they end, so
+            // no other capture is opened meanwhile.
+            if (worker1 != null && worker1.IsBusy)
+            {
+                MyUtils.WarningDialog(captureFileName + "\nnot opened: the previous capture is still loading.");
+                return;
+            }
             this.captureFileName = captureFileName;
             this.useLoadCache = useLoadCache;
 
@@ -505,9 +518,8 @@ namespace JaltaVo
             GfxState.Init();
             TreeViewState.ItemsSource = GfxState;
 
-            // This indexes frame 0 without a check, so it assumes the capture held at least one
-            // frame.
-            TreeViewItem tvi = MyTreeView.GetTreeViewItem(TreeViewBatches, FrameCollection[0]);
+            // The first frame is selected when the capture held one.
+            TreeViewItem tvi = FrameCollection.Count > 0 ? MyTreeView.GetTreeViewItem(TreeViewBatches, FrameCollection[0]) : null;
             if (tvi != null)
             {
                 tvi.IsSelected = true;
@@ -1417,8 +1429,7 @@ namespace JaltaVo
             Vector3D upDir = cam.UpDirection;
             upDir.Normalize();
             // Right and down are taken from the camera's own axes so the keys move it relative to
-            // the current view. The Left and Right keys add and subtract this vector in the way
-            // the shown code has them.
+            // the current view: Right adds dirRight and Left subtracts it.
             Vector3D dirRight = Vector3D.CrossProduct(lookDir, upDir);
             Vector3D dirDown = Vector3D.CrossProduct(lookDir, dirRight);
 
@@ -1433,11 +1444,11 @@ namespace JaltaVo
                     e.Handled = true;
                     break;
                 case Key.Left:
-                    cam.Position += dirRight;
+                    cam.Position -= dirRight;
                     e.Handled = true;
                     break;
                 case Key.Right:
-                    cam.Position -= dirRight;
+                    cam.Position += dirRight;
                     e.Handled = true;
                     break;
                 case Key.PageUp:
@@ -1520,7 +1531,7 @@ namespace JaltaVo
                     {
                         case "v":
                             {
-                                Point3D p = new Point3D(Double.Parse(args[1]), Double.Parse(args[2]), Double.Parse(args[3]));
+                                Point3D p = new Point3D(Double.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture), Double.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture), Double.Parse(args[3], System.Globalization.CultureInfo.InvariantCulture));
                                 meshGeo.Positions.Add(p);
                             }
                             break;
