@@ -164,8 +164,13 @@ namespace RalvoRia
         {
             // Display formatting mode keeps small text sharp.
             TextOptions.SetTextFormattingMode(this, TextFormattingMode.Display);
-            // Update to latest Settings
-            Settings.Default.Upgrade();
+            // Update to latest Settings: an earlier version's are taken over once, on this
+            // version's first start, and SaveFinalState keeps the cleared flag.
+            if (Settings.Default.upgradeRequired)
+            {
+                Settings.Default.Upgrade();
+                Settings.Default.upgradeRequired = false;
+            }
             // The theme is set before InitializeComponent, so the controls are built with it
             // already in place.
             this.RestoreTheme();

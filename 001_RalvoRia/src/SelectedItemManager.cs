@@ -13,8 +13,8 @@ namespace RalvoRia
 
             /// <summary>
             /// The original fill is read before painting yellow so Restore can put it back. If a
-            /// block is added twice between clears, yellow is recorded as its original, and
-            /// Restore, walking in order, leaves it yellow.
+            /// block is added twice between clears, its second record holds yellow, so Restore
+            /// walks the records backwards and the first record's fill is put back last.
             /// </summary>
             public SelectedItem(Polygon poly)
             {
@@ -50,9 +50,9 @@ namespace RalvoRia
 
         public void Restore()
         {
-            foreach (SelectedItem item in items)
+            for (int i = items.Count - 1; i >= 0; i--)
             {
-                item.poly.Fill = item.polyFill;
+                items[i].poly.Fill = items[i].polyFill;
             }
         }
 

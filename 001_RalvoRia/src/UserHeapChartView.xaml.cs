@@ -160,7 +160,7 @@ namespace RalvoRia
             // rem starts at the whole and loses each shown slice's share. What is left becomes the
             // "Other" slice. For example, with 10 blocks and shown counts of 6 and 3, rem is 1 -
             // 0.6 - 0.3 = 0.1. Rounding can leave a tiny positive rem even when every size is
-            // shown.
+            // shown, so "Other" is added only when some size was not.
             double rem = 1.0;
             foreach (var item in sorted)
             {
@@ -182,7 +182,7 @@ namespace RalvoRia
                     break;
                 }
             }
-            if (rem > 0.0)
+            if (rem > 0.0 && s.Count < blockSizes.Count)
             {
                 DataPoint dp = new DataPoint();
                 // XValue 0 marks the "Other" slice; it is not a real size.
@@ -264,7 +264,7 @@ namespace RalvoRia
                     break;
                 }
             }
-            if (rem > 0.0)
+            if (rem > 0.0 && s.Count < blockUseds.Count)
             {
                 DataPoint dp = new DataPoint();
                 dp.XValue = 0.0;

@@ -45,19 +45,19 @@ namespace CustomPanels {
 
             // step is the per-child shift. Spare room gives a negative step: three 100-pixel
             // children in 360 give -20, so each grows to 120 and they sit at 0, 120, 240.
-            // Otherwise step is measured against the panel's desired size: 300 against 240 gives
-            // 20, so children sit 80 apart and overlap by 20.
+            // Otherwise the excess over the arranged length is shared by the gaps between
+            // children: 300 in 240 gives 30, so children sit 70 apart and the last ends at 240.
             if(this.Orientation == System.Windows.Controls.Orientation.Vertical) {
                 if(finalSize.Height > this._totalChildrenSize) {
                     step = (this._totalChildrenSize - finalSize.Height) / this.Children.Count;
                 } else {
-                    step = (this._totalChildrenSize - this.DesiredSize.Height) / this.Children.Count;
+                    step = (this._totalChildrenSize - finalSize.Height) / Math.Max(1, this.Children.Count - 1);
                 }
             } else {
                 if(finalSize.Width > this._totalChildrenSize) {
                     step = (this._totalChildrenSize - finalSize.Width) / this.Children.Count;
                 } else {
-                    step = (this._totalChildrenSize - this.DesiredSize.Width) / this.Children.Count;
+                    step = (this._totalChildrenSize - finalSize.Width) / Math.Max(1, this.Children.Count - 1);
                 }
             }
 
