@@ -15,7 +15,7 @@ namespace NorraNix
   public class CommsLib : IDisposable
   {
     //================================================================================
-    private static bool ticking = false;
+    private static int ticking = 0;
     /// <summary>
     /// Created by Init and disposed by Shutdown or Dispose.
     /// </summary>
@@ -60,7 +60,7 @@ namespace NorraNix
 
         // The flag is static and shared by every instance. A value left true would make Tick skip
         // every update, so it is reset before the timer starts.
-        NorraNix.CommsLib.ticking = false;
+        NorraNix.CommsLib.ticking = 0;
         // Period in milliseconds. It is used both as the first due time and as the repeat
         // interval, so ticks come at 500, 1000, 1500 ms and so on.
         Int32 interval = (Int32)Math.Round(500.0);
@@ -79,10 +79,14 @@ namespace NorraNix
     {
       try
       {
-        // The timer is stopped before the driver is shut down, so it schedules no more Update
-        // calls into a driver being torn down. If Init never created the timer, this throws, the
-        // method returns false, and the driver shutdown is not called.
-        timer.Dispose();
+        // The timer is stopped, and a running Update waited for, before the driver is shut
+        // down, so no Update runs in a driver being torn down. If Init never created the timer,
+        // this throws, the method returns false, and the driver shutdown is not called.
+        using (ManualResetEvent ticksDone = new ManualResetEvent(false))
+        {
+          timer.Dispose(ticksDone);
+          ticksDone.WaitOne();
+        }
         NativeMethods.NetToolDLL_Shutdown();
       }
       catch { return false; }
@@ -148,12 +152,11 @@ namespace NorraNix
     private static void Tick(object data)
     {
       // The single update method should only be called from one thread, not from any UI dispatch thread
-      if (NorraNix.CommsLib.ticking == false)
+      // Tested and set in one step before calling the driver. System.Threading.Timer callbacks
+      // run on thread-pool threads and can overlap, so a tick that fires while Update is still
+      // running sees 1 and skips that round rather than entering the driver again.
+      if (Interlocked.CompareExchange(ref NorraNix.CommsLib.ticking, 1, 0) == 0)
       {
-        // Set before calling the driver. System.Threading.Timer callbacks run on thread-pool
-        // threads and can overlap, so a tick that fires while Update is still running sees true
-        // and skips that round rather than entering the driver again.
-        NorraNix.CommsLib.ticking = true;
         try
         {
           // Runs on a thread-pool thread every 500 ms, never on the WPF dispatcher thread.
@@ -165,9 +168,9 @@ namespace NorraNix
           // retried on the next tick.
           Terminate();
         }
-        // Reached on both the success and the catch path, so the flag never stays true after a
+        // Reached on both the success and the catch path, so the flag never stays set after a
         // tick.
-        NorraNix.CommsLib.ticking = false;
+        NorraNix.CommsLib.ticking = 0;
       }
     }
     /// <summary>

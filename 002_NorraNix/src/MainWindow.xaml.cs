@@ -30,9 +30,14 @@ namespace NorraNix
             AppDomain currentDomain = AppDomain.CurrentDomain;
             currentDomain.UnhandledException += new UnhandledExceptionEventHandler(MyHandler);
 
-            // This carries user settings forward from a previous build's settings store. It must
-            // run before any setting is read.
-            NorraNix.Properties.Settings.Default.Upgrade();
+            // This carries user settings forward from a previous build's settings store, once, on
+            // this build's first start; the final Save keeps the cleared flag. It must run before
+            // any setting is read.
+            if (NorraNix.Properties.Settings.Default.upgradeRequired)
+            {
+                NorraNix.Properties.Settings.Default.Upgrade();
+                NorraNix.Properties.Settings.Default.upgradeRequired = false;
+            }
 
             InitializeComponent();
 
@@ -229,10 +234,8 @@ namespace NorraNix
 
         private void RadMenuItem_Click_Exit(object sender, RadRoutedEventArgs e)
         {
-            if (DestructiveOk())
-            {
-                Close();
-            }
+            // Window_Closing asks about unsaved changes.
+            Close();
         }
 
         private void MenuItem_Help_Click(object sender, RoutedEventArgs e)

@@ -81,8 +81,9 @@ namespace NorraNix
             }
 
             // -d returns without waiting for the program, and -i shows it on the remote desktop.
-            // exeParams are appended unquoted.
-            string args = string.Format(@"\\{0} -d -i -u {1} -p {2} {3} {4}", remoteMachineName, userName, userPass, exePath, exeParams);
+            // exePath is quoted, so a path with spaces stays one argument; exeParams are appended
+            // unquoted.
+            string args = string.Format(@"\\{0} -d -i -u {1} -p {2} ""{3}"" {4}", remoteMachineName, userName, userPass, exePath, exeParams);
             int result = RunLocalExe(psExecPath, args, false);
             // With -d, PsExec returns the started process id as its exit code, so values of 256
             // and above are read as a successful start.

@@ -101,16 +101,15 @@ namespace NorraNix
 		}
 
 		/// <summary>
-		/// The returned object wraps the live static collection rather than a copy.
+		/// The returned object wraps the live static collection rather than a copy, so it is not
+		/// disposed: that would dispose the live collection's UID database.
 		/// </summary>
 		public static SaveData GetSaveData()
 		{
-			using(SaveData		sd = new SaveData())
-			{
-				sd.Tests = tests;
+			SaveData		sd = new SaveData();
+			sd.Tests = tests;
 
-				return sd;
-			}
+			return sd;
 		}
 
 		/// <summary>
@@ -1446,6 +1445,9 @@ namespace NorraNix
 			/// </summary>
 			public void PreRun(int channel, InstructionCollection code)
 			{
+				// The thread may have been moved to another test since this processor was made.
+				this.parentTest = parentTestThread.ParentTest;
+
 				Info(String.Format("##### Run {0} started #####", runNum++));
 
 				ip = null;
@@ -1512,6 +1514,10 @@ namespace NorraNix
 
 				target_PC = new Target_PC();
 				target_Xbox360 = new Target_Xbox360();
+				if(target_PS3 != null)
+				{
+					target_PS3.Dispose();
+				}
 				target_PS3 = new Target_PS3();
 			}
 
@@ -1946,8 +1952,10 @@ namespace NorraNix
 								{
 									Error(String.Format("Network ChannelRead({0}) failed", channel));
 								}
-
-								data = Subst(Global.GlbRecBuf.ToString());
+								else
+								{
+									data = Subst(Global.GlbRecBuf.ToString());
+								}
 							}
 						}
 						else

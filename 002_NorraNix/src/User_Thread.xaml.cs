@@ -26,13 +26,21 @@ namespace NorraNix
   {
     RadTreeViewItem lastRightClickedItem = null;
 
+    static User_Thread()
+    {
+      // One class-wide registration for all thread views; a right-click goes to the view that
+      // holds the item, and items of other trees are left to their own controls.
+      EventManager.RegisterClassHandler(typeof(RadTreeViewItem), MouseRightButtonDownEvent, new MouseButtonEventHandler((s, e) =>
+      {
+        User_Thread owner = ((RadTreeViewItem)s).ParentOfType<User_Thread>();
+        if (owner != null)
+          owner.treeView1_PreviewRightMouseButtonDown(s, e);
+      }));
+    }
+
     public User_Thread()
     {
       InitializeComponent();
-      // The handler is registered on the RadTreeViewItem class, so it fires for every tree item in
-      // the application, not just this control's items; each new User_Thread adds one more
-      // class-wide registration.
-      EventManager.RegisterClassHandler(typeof(RadTreeViewItem), MouseRightButtonDownEvent, new MouseButtonEventHandler(treeView1_PreviewRightMouseButtonDown));
     }
 
     private void UserControl_Loaded(object sender, RoutedEventArgs e)

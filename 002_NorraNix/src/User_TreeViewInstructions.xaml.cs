@@ -18,12 +18,21 @@ namespace NorraNix
   {
     RadTreeViewItem lastRightClickedItem = null;
 
+    static User_TreeViewInstructions()
+    {
+      // Registered class-wide once, like the thread tree's handler; a right-click goes to the
+      // library control that holds the item.
+      EventManager.RegisterClassHandler(typeof(RadTreeViewItem), MouseRightButtonDownEvent, new MouseButtonEventHandler((s, e) =>
+      {
+        User_TreeViewInstructions owner = ((RadTreeViewItem)s).ParentOfType<User_TreeViewInstructions>();
+        if (owner != null)
+          owner.treeView1_PreviewRightMouseButtonDown(s, e);
+      }));
+    }
+
     public User_TreeViewInstructions()
     {
       InitializeComponent();
-      // Registered class-wide, like the thread tree's handler, so it also runs for right-clicks on
-      // items in other trees.
-      EventManager.RegisterClassHandler(typeof(RadTreeViewItem), MouseRightButtonDownEvent, new MouseButtonEventHandler(treeView1_PreviewRightMouseButtonDown));
     }
 
     public void Reset()

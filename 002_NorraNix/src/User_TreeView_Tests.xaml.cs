@@ -23,19 +23,30 @@ namespace NorraNix
         DispatcherTimer dispatcherTimer;
         Test          CurrentTest;
 
+        static User_TreeView_Tests()
+        {
+            // The class handler is registered once for every RadTreeViewItem in the application,
+            // and a right-click goes to the tests control that holds the item.
+            EventManager.RegisterClassHandler( typeof( RadTreeViewItem ), UIElement.MouseRightButtonDownEvent, new MouseButtonEventHandler( ( s, e ) =>
+            {
+                User_TreeView_Tests owner = ( (RadTreeViewItem)s ).ParentOfType<User_TreeView_Tests>();
+                if( owner != null )
+                {
+                    owner.treeView1_PreviewRightMouseButtonDown( s, e );
+                }
+            } ), false );
+        }
+
         public User_TreeView_Tests()
         {
-            InitializeComponent();
+            // The timer exists before the XAML loads, so the tick rate control's first value,
+            // which can arrive while the XAML loads, sets its interval.
+            dispatcherTimer = new DispatcherTimer();
 
-            // The class handler is registered for every RadTreeViewItem in the application, not
-            // just this tree, and it is registered again each time this control is built.
-            EventManager.RegisterClassHandler( typeof( RadTreeViewItem ), UIElement.MouseRightButtonDownEvent, new MouseButtonEventHandler( this.treeView1_PreviewRightMouseButtonDown ), false );
+            InitializeComponent();
 
             // kick off the dispatcher for handling tests
 
-            dispatcherTimer = new DispatcherTimer();
-            // The timer is created with no interval set, so it runs at its default until the tick
-            // rate control assigns one.
             GC.KeepAlive( dispatcherTimer );
             dispatcherTimer.Tick      += dispatcherTimer_Tick;
             // The timer ticks from construction for the life of the control; playing, pausing and
@@ -88,8 +99,8 @@ namespace NorraNix
 
         private void radNumericUpDownTickRate_ValueChanged( object sender, Telerik.Windows.Controls.RadRangeBaseValueChangedEventArgs e )
         {
-            // The control can raise ValueChanged while the XAML loads, before the constructor has
-            // created the timer, so the null check keeps that first change from throwing.
+            // The constructor creates the timer before the XAML loads, so even the first change
+            // sets its interval.
             if( dispatcherTimer != null )
             {
                 if( e.NewValue != null )

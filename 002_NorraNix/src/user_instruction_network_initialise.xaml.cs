@@ -28,12 +28,12 @@ namespace NorraNix
             {
                 if(octets[i].Contains("_"))
                 {
-                    // Unfilled mask places count as 0, so a partly typed "26_" is checked as 260
-                    // and rejected.
-                    octets[i] = octets[i].Replace("_", "0");
+                    // Unfilled mask places are dropped, so a partly typed "26_" is checked as 26
+                    // and an empty part as 0.
+                    octets[i] = octets[i].Replace("_", "");
                 }
 
-                short x = short.Parse(octets[i]);
+                short x = octets[i].Length == 0 ? (short)0 : short.Parse(octets[i]);
 
                 if(x > 255)
                 {
