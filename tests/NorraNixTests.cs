@@ -21,6 +21,21 @@ namespace Tests
         }
 
         [Fact]
+        public void NumericImmediatesReadADotWhateverTheCulture()
+        {
+            System.Globalization.CultureInfo saved = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5, new TestFramework.ThreadProcessor.VariableNumeric("1.5").Data);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
+            }
+        }
+
+        [Fact]
         public void ReplaceIgnoresCaseAndNeverRescansItsOutput()
         {
             Assert.Equal("ba", "aaa".Replace("AA", "b", System.StringComparison.OrdinalIgnoreCase));

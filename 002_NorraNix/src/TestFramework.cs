@@ -2346,7 +2346,7 @@ namespace NorraNix
 			{
 				public VariableNumeric(string data)
 				{
-					Data = double.Parse(data);
+					Data = double.Parse(data, System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				public VariableNumeric(double data)
