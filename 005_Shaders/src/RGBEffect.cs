@@ -78,13 +78,13 @@ namespace Shaders
         /// The weights map to constant registers c0 to c3 in R, G, B, A order. If an index changes
         /// here but not in the shader, the wrong weight is applied to that channel.
         /// </summary>
-        public static readonly DependencyProperty RFactorProperty = DependencyProperty.Register("RFactor", typeof(double), typeof(RGBEffect), new UIPropertyMetadata(((double)(0.0)), PixelShaderConstantCallback(0), CoerceRFactor));
+        public static readonly DependencyProperty RFactorProperty = DependencyProperty.Register("RFactor", typeof(double), typeof(RGBEffect), new UIPropertyMetadata(0.0, PixelShaderConstantCallback(0), CoerceRFactor));
 
-        public static readonly DependencyProperty GFactorProperty = DependencyProperty.Register("GFactor", typeof(double), typeof(RGBEffect), new UIPropertyMetadata(((double)(0.0)), PixelShaderConstantCallback(1), CoerceGFactor));
+        public static readonly DependencyProperty GFactorProperty = DependencyProperty.Register("GFactor", typeof(double), typeof(RGBEffect), new UIPropertyMetadata(0.0, PixelShaderConstantCallback(1), CoerceGFactor));
 
-        public static readonly DependencyProperty BFactorProperty = DependencyProperty.Register("BFactor", typeof(double), typeof(RGBEffect), new UIPropertyMetadata(((double)(0.0)), PixelShaderConstantCallback(2), CoerceBFactor));
+        public static readonly DependencyProperty BFactorProperty = DependencyProperty.Register("BFactor", typeof(double), typeof(RGBEffect), new UIPropertyMetadata(0.0, PixelShaderConstantCallback(2), CoerceBFactor));
 
-        public static readonly DependencyProperty AFactorProperty = DependencyProperty.Register("AFactor", typeof(double), typeof(RGBEffect), new UIPropertyMetadata(((double)(0.0)), PixelShaderConstantCallback(3), CoerceAFactor));
+        public static readonly DependencyProperty AFactorProperty = DependencyProperty.Register("AFactor", typeof(double), typeof(RGBEffect), new UIPropertyMetadata(0.0, PixelShaderConstantCallback(3), CoerceAFactor));
 
         
 

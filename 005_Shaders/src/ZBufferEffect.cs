@@ -67,13 +67,13 @@ namespace Shaders
         /// PixelShaderConstantCallback(0) copies RFactor into register c0 on every change. The
         /// index must match the register the shader reads.
         /// </summary>
-        public static readonly DependencyProperty RFactorProperty = DependencyProperty.Register("RFactor", typeof(double), typeof(ZBufferEffect), new UIPropertyMetadata(((double)(0.0)), PixelShaderConstantCallback(0), CoerceRFactor));
+        public static readonly DependencyProperty RFactorProperty = DependencyProperty.Register("RFactor", typeof(double), typeof(ZBufferEffect), new UIPropertyMetadata(0.0, PixelShaderConstantCallback(0), CoerceRFactor));
 
-        public static readonly DependencyProperty GFactorProperty = DependencyProperty.Register("GFactor", typeof(double), typeof(ZBufferEffect), new UIPropertyMetadata(((double)(0.0)), PixelShaderConstantCallback(1), CoerceGFactor));
+        public static readonly DependencyProperty GFactorProperty = DependencyProperty.Register("GFactor", typeof(double), typeof(ZBufferEffect), new UIPropertyMetadata(0.0, PixelShaderConstantCallback(1), CoerceGFactor));
 
-        public static readonly DependencyProperty BFactorProperty = DependencyProperty.Register("BFactor", typeof(double), typeof(ZBufferEffect), new UIPropertyMetadata(((double)(0.0)), PixelShaderConstantCallback(2), CoerceBFactor));
+        public static readonly DependencyProperty BFactorProperty = DependencyProperty.Register("BFactor", typeof(double), typeof(ZBufferEffect), new UIPropertyMetadata(0.0, PixelShaderConstantCallback(2), CoerceBFactor));
 
-        public static readonly DependencyProperty AFactorProperty = DependencyProperty.Register("AFactor", typeof(double), typeof(ZBufferEffect), new UIPropertyMetadata(((double)(0.0)), PixelShaderConstantCallback(3), CoerceAFactor));
+        public static readonly DependencyProperty AFactorProperty = DependencyProperty.Register("AFactor", typeof(double), typeof(ZBufferEffect), new UIPropertyMetadata(0.0, PixelShaderConstantCallback(3), CoerceAFactor));
 
         // Coerce value callbacks, to limit values range
 
