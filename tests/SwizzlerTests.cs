@@ -12,7 +12,7 @@ namespace Tests
             byte[] src = new byte[64];
             for (int i = 0; i < src.Length; i++) src[i] = (byte)i;
             byte[] dst = new byte[64];
-            Class1.DeSwizzleTexture_Mg(dst, src, 16, 8, GXTexFmt.GX_TF_I4);
+            TextureSwizzler.DeSwizzleTexture_Mg(dst, src, 16, 8, GXTexFmt.GX_TF_I4);
             // Row y of the picture is row y of tile 0 (4 bytes) then row y of tile 1.
             Assert.Equal(new byte[] { 0, 1, 2, 3, 32, 33, 34, 35 }, Slice(dst, 0, 8));
             Assert.Equal(new byte[] { 28, 29, 30, 31, 60, 61, 62, 63 }, Slice(dst, 56, 8));
@@ -20,7 +20,7 @@ namespace Tests
             // 1x8: each row is a byte of its own, holding the row's one texel in its high nibble.
             for (int y = 0; y < 8; y++) src[4 * y] = (byte)(0x10 * (y + 1));
             dst = new byte[32];
-            Class1.DeSwizzleTexture_Mg(dst, src, 1, 8, GXTexFmt.GX_TF_I4);
+            TextureSwizzler.DeSwizzleTexture_Mg(dst, src, 1, 8, GXTexFmt.GX_TF_I4);
             Assert.Equal(new byte[] { 0x10, 0x20, 0x30, 0x40, 0x50, 0x60, 0x70, 0x80 }, Slice(dst, 0, 8));
         }
 
@@ -40,7 +40,7 @@ namespace Tests
             }
             Assert.Equal(new byte[64], Slice(swizzled, 64, 64));
             byte[] dst = new byte[64];
-            Class1.DeSwizzleTexture_Mg(dst, swizzled, 16, 8, GXTexFmt.GX_TF_I4);
+            TextureSwizzler.DeSwizzleTexture_Mg(dst, swizzled, 16, 8, GXTexFmt.GX_TF_I4);
             Assert.Equal(packed, dst);
         }
 
@@ -50,7 +50,7 @@ namespace Tests
             byte[] src = new byte[64];
             for (int i = 0; i < src.Length; i++) src[i] = (byte)i;
             byte[] dst = new byte[64];
-            Class1.DeSwizzleTexture_Mg(dst, src, 16, 4, GXTexFmt.GX_TF_I8);
+            TextureSwizzler.DeSwizzleTexture_Mg(dst, src, 16, 4, GXTexFmt.GX_TF_I8);
             Assert.Equal(new byte[] { 0, 1, 2, 3, 4, 5, 6, 7, 32, 33, 34, 35, 36, 37, 38, 39 }, Slice(dst, 0, 16));
             Assert.Equal(new byte[] { 8, 9, 10, 11, 12, 13, 14, 15, 40 }, Slice(dst, 16, 9));
         }
@@ -62,7 +62,7 @@ namespace Tests
             byte[] src = new byte[64];
             for (int i = 0; i < 32; i++) { src[2 * i] = (byte)i; src[2 * i + 1] = 0x80; }
             byte[] dst = new byte[64];
-            Class1.DeSwizzleTexture_Mg(dst, src, 8, 4, GXTexFmt.GX_TF_RGB565);
+            TextureSwizzler.DeSwizzleTexture_Mg(dst, src, 8, 4, GXTexFmt.GX_TF_RGB565);
             // Row 1: texels 4..7 of tile 0, then 4..7 of tile 1.
             Assert.Equal(new byte[] { 4, 0x80, 5, 0x80, 6, 0x80, 7, 0x80, 20, 0x80, 21, 0x80, 22, 0x80, 23, 0x80 }, Slice(dst, 16, 16));
         }
@@ -78,7 +78,7 @@ namespace Tests
                 System.BitConverter.GetBytes((ushort)(0x1000 * i + 0x22)).CopyTo(src, 32 + 2 * i);
             }
             byte[] dst = new byte[64];
-            Class1.DeSwizzleTexture_Mg(dst, src, 4, 4, GXTexFmt.GX_TF_RGBA8);
+            TextureSwizzler.DeSwizzleTexture_Mg(dst, src, 4, 4, GXTexFmt.GX_TF_RGBA8);
             Assert.Equal(0xFF055022u, System.BitConverter.ToUInt32(dst, 20));
             Assert.Equal(0xFF0FF022u, System.BitConverter.ToUInt32(dst, 60));
         }
@@ -104,9 +104,9 @@ namespace Tests
             // in the top bits of each byte.
             src[8 + 4] = 0x15;
             byte[] blocks = new byte[32];
-            Class1.DeSwizzleTexture_Mg(blocks, src, 8, 8, GXTexFmt.GX_TF_CMPR);
+            TextureSwizzler.DeSwizzleTexture_Mg(blocks, src, 8, 8, GXTexFmt.GX_TF_CMPR);
             byte[] rgba = new byte[blocks.Length * 8];
-            Class1.DecompressImage_Mg(rgba, blocks, 8, 8, 1);
+            TextureSwizzler.DecompressImage_Mg(rgba, blocks, 8, 8, 1);
 
             Assert.Equal(new byte[] { 255, 0, 0, 255 }, Texel(rgba, 0, 0));
             Assert.Equal(new byte[] { 255, 0, 0, 255 }, Texel(rgba, 4, 0));
@@ -120,7 +120,7 @@ namespace Tests
         public void ByteSwapSwapsEachPair()
         {
             byte[] data = { 1, 2, 3, 4, 5, 6 };
-            Class1.ByteSwapBuffer_Mg(data);
+            TextureSwizzler.ByteSwapBuffer_Mg(data);
             Assert.Equal(new byte[] { 2, 1, 4, 3, 6, 5 }, data);
         }
 
@@ -130,7 +130,7 @@ namespace Tests
             byte[] dst = { 9, 9, 9, 9, 9, 9, 9, 9, 9, 9, 9, 9 };
             // skip 1 pixel, copy 1 pixel, skip 0, copy 1 pixel
             byte[] src = { 0, 0, 0, 1, 0, 0, 0, 1, 0x11, 0x22, 0x33, 0x44, 0, 0, 0, 0, 0, 0, 0, 1, 1, 2, 3, 4 };
-            Class1.UnpackDelta_Mg(dst, src, dst.Length);
+            TextureSwizzler.UnpackDelta_Mg(dst, src, dst.Length);
             Assert.Equal(new byte[] { 9, 9, 9, 9, 0x44, 0x33, 0x22, 0x11, 4, 3, 2, 1 }, dst);
         }
 
@@ -140,7 +140,7 @@ namespace Tests
             byte[] dst = { 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7 };
             // skip 2 pixels (little-endian count), copy 2 pixels but only one is in the stream
             byte[] src = { 2, 0, 0, 2, 0, 0, 0xA, 0xB, 0xC };
-            Class1.UnpackDeltaZ_Mg(dst, src, dst.Length);
+            TextureSwizzler.UnpackDeltaZ_Mg(dst, src, dst.Length);
             Assert.Equal(new byte[] { 7, 7, 7, 7, 7, 7, 7, 7, 0xA, 0xB, 0xC, 7 }, dst);
         }
 

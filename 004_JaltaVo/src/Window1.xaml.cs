@@ -823,11 +823,11 @@ namespace JaltaVo
                 case GXTexFmt.GX_TF_CMPR:
                     break;
                 default:
-                    Class1.ByteSwapBuffer_Mg(imageData);
+                    TextureSwizzler.ByteSwapBuffer_Mg(imageData);
                     break;
             }
             byte[] imageData1 = new byte[imageData.Length];
-            Class1.DeSwizzleTexture_Mg(imageData1, imageData, jobInfo.MipWidth, jobInfo.MipHeight, jobInfo.MipFormat);
+            TextureSwizzler.DeSwizzleTexture_Mg(imageData1, imageData, jobInfo.MipWidth, jobInfo.MipHeight, jobInfo.MipFormat);
             imageData = imageData1; imageData1 = null;
 
             if (jobInfo.MipFormat == GXTexFmt.GX_TF_CMPR)
@@ -835,7 +835,7 @@ namespace JaltaVo
                 // The CMPR output buffer is allocated at eight times the compressed size so the
                 // decompressor has room for the expanded pixels.
                 byte[] imageData2 = new byte[imageData.Length * 8];
-                Class1.DecompressImage_Mg(imageData2, imageData, jobInfo.MipWidth, jobInfo.MipHeight, 1);
+                TextureSwizzler.DecompressImage_Mg(imageData2, imageData, jobInfo.MipWidth, jobInfo.MipHeight, 1);
                 imageData = imageData2; imageData2 = null;
             }
 
@@ -1130,7 +1130,7 @@ namespace JaltaVo
 
                 string datName = System.IO.Path.ChangeExtension(pngName, ".dat");
                 deltaData = MyUtils.ReadBinaryFile(datName);
-                Class1.UnpackDelta_Mg(efbDeltaRawImage, deltaData, efbDeltaRawImage.Length);
+                TextureSwizzler.UnpackDelta_Mg(efbDeltaRawImage, deltaData, efbDeltaRawImage.Length);
 
                 efbColourImage = BitmapSource.Create(egfWidth, efbHeight, 96, 96, efbFmt, null, efbDeltaRawImage, efbStride);
                 efbColourImage.Freeze();
@@ -1140,7 +1140,7 @@ namespace JaltaVo
             byte[] alphaRawImage = new byte[efbStride * efbHeight];
             // The second unpack starts from a fresh zeroed buffer, so this image holds only what
             // this delta changed, not the running total that the locked unpack above builds.
-            Class1.UnpackDelta_Mg(alphaRawImage, deltaData, alphaRawImage.Length);
+            TextureSwizzler.UnpackDelta_Mg(alphaRawImage, deltaData, alphaRawImage.Length);
 
             BitmapSource efbColourImage1 = BitmapSource.Create(egfWidth, efbHeight, 96, 96, efbFmt, null, alphaRawImage, efbStride);
             efbColourImage1.Freeze();
@@ -1315,7 +1315,7 @@ namespace JaltaVo
                 string datName = System.IO.Path.ChangeExtension(pngName, ".dat");
 
                 deltaData = MyUtils.ReadBinaryFile(datName);
-                Class1.UnpackDeltaZ_Mg(efbDeltaZRawImage, deltaData, efbDeltaZRawImage.Length);
+                TextureSwizzler.UnpackDeltaZ_Mg(efbDeltaZRawImage, deltaData, efbDeltaZRawImage.Length);
 
                 efbColourImage = BitmapSource.Create(egfWidth, efbHeight, 96, 96, efbFmt, null, efbDeltaZRawImage, efbStride);
 
@@ -1327,7 +1327,7 @@ namespace JaltaVo
             // read as the far plane rather than zero depth.
             byte[] zRawImage = new byte[efbStride * efbHeight];
             for (int ind = 0; ind < zRawImage.Length; ind++) zRawImage[ind] = 255;
-            Class1.UnpackDeltaZ_Mg(zRawImage, deltaData, zRawImage.Length);
+            TextureSwizzler.UnpackDeltaZ_Mg(zRawImage, deltaData, zRawImage.Length);
 
             BitmapSource efbColourImage1 = BitmapSource.Create(egfWidth, efbHeight, 96, 96, efbFmt, null, zRawImage, efbStride);
             efbColourImage1.Freeze();

@@ -36,10 +36,10 @@ namespace DecodeTexture
             }
             if (format != GXTexFmt.GX_TF_I4 && format != GXTexFmt.GX_TF_CMPR)
             {
-                Class1.ByteSwapBuffer_Mg(data);
+                TextureSwizzler.ByteSwapBuffer_Mg(data);
             }
             byte[] decoded = new byte[data.Length];
-            if (!Class1.DeSwizzleTexture_Mg(decoded, data, width, height, format))
+            if (!TextureSwizzler.DeSwizzleTexture_Mg(decoded, data, width, height, format))
             {
                 Console.Error.WriteLine("unsupported format " + format);
                 return 1;
@@ -47,7 +47,7 @@ namespace DecodeTexture
             if (format == GXTexFmt.GX_TF_CMPR)
             {
                 byte[] rgba = new byte[width * height * 4];
-                Class1.DecompressImage_Mg(rgba, decoded, width, height, 1);
+                TextureSwizzler.DecompressImage_Mg(rgba, decoded, width, height, 1);
                 decoded = rgba;
             }
             File.WriteAllBytes(args[4], decoded);

@@ -1,10 +1,4 @@
-using System;
-using System.Diagnostics;
-using System.Runtime.CompilerServices;
-using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
-using System.Security;
-using System.Threading;
 using swizzle;
 
 internal partial class Module1
@@ -29,7 +23,7 @@ internal partial class Module1
         byte blue;
         // When the top bit is set, the pixel is opaque 5-5-5 colour. Otherwise it holds a 3-bit
         // alpha and 4-bit colours. The result is packed as 0xAARRGGBB.
-        if ((pixel & 0x8000) == 32768)
+        if ((pixel & 0x8000) != 0)
         {
             alpha = byte.MaxValue;
             red = (byte)((byte)(pixel >> 10) & 0x1Fu);
@@ -322,14 +316,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool Swizzle32BitTexture(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         if (p_pSrcTexBuffer == null)
         {
-            return result;
+            return false;
         }
         ushort* dst = (ushort*)p_pDstTexBuffer;
         uint* src = (uint*)p_pSrcTexBuffer;
@@ -377,14 +370,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool DeSwizzle32BitTexture(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         if (p_pSrcTexBuffer == null)
         {
-            return result;
+            return false;
         }
         uint* dst = (uint*)p_pDstTexBuffer;
         ushort* src = (ushort*)p_pSrcTexBuffer;
@@ -435,14 +427,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool Swizzle16BitTexture(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         if (p_pSrcTexBuffer == null)
         {
-            return result;
+            return false;
         }
         ushort* dst = (ushort*)p_pDstTexBuffer;
         ushort* src = (ushort*)p_pSrcTexBuffer;
@@ -478,14 +469,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool DeSwizzle16BitTexture(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         if (p_pSrcTexBuffer == null)
         {
-            return result;
+            return false;
         }
         ushort* dst = (ushort*)p_pDstTexBuffer;
         ushort* src = (ushort*)p_pSrcTexBuffer;
@@ -524,14 +514,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool Swizzle8BitTexture(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         if (p_pSrcTexBuffer == null)
         {
-            return result;
+            return false;
         }
         uint dstIndex = 0u;
         // 8-bit tiles are 8 wide and 4 high, giving 32 bytes per tile. The width rounds up to a
@@ -566,14 +555,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool DeSwizzle8BitTexture(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         if (p_pSrcTexBuffer == null)
         {
-            return result;
+            return false;
         }
         uint srcIndex = 0u;
         // This walks the same 8x4 tile order as Swizzle8BitTexture, so data swizzled there comes
@@ -608,14 +596,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool Swizzle4BitTexture(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         if (p_pSrcTexBuffer == null)
         {
-            return result;
+            return false;
         }
         uint dstIndex = 0u;
         // 4-bit tiles are 8x8 texels.
@@ -653,14 +640,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool DeSwizzle4BitTexture(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         if (p_pSrcTexBuffer == null)
         {
-            return result;
+            return false;
         }
         uint srcIndex = 0u;
         int dstRowBytes = (p_uiTextureWidth + 1) / 2;
@@ -690,10 +676,9 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool SwizzleCmprTexture(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         return false;
     }
@@ -704,8 +689,8 @@ internal partial class Module1
     /// </summary>
     internal unsafe static ushort SwapBytesU16(ushort* w)
     {
-        ushort num = *w;
-        return (ushort)((uint)(ushort)((byte)num << 8) | (uint)(byte)(num >> 8));
+        ushort value = *w;
+        return (ushort)(((byte)value << 8) | (value >> 8));
     }
 
     /// <summary>
@@ -714,8 +699,8 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void S3TC1ReverseByte(byte* b)
     {
-        byte b2 = *b;
-        *b = (byte)((((byte)(b2 & 0x30u) | (b2 >> 4)) >> 2) | (byte)(b2 << 6 & 0xC0) | (byte)(b2 << 2 & 0x30));
+        byte value = *b;
+        *b = (byte)((((value & 0x30) | (value >> 4)) >> 2) | (value << 6 & 0xC0) | (value << 2 & 0x30));
     }
 
     /// <summary>
@@ -728,14 +713,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool ExpandRGB565_RGBA8(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         if (p_pSrcTexBuffer == null)
         {
-            return result;
+            return false;
         }
         uint* dst = (uint*)p_pDstTexBuffer;
         ushort* src = (ushort*)p_pSrcTexBuffer;
@@ -758,14 +742,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool ExpandRGB5A3_RGBA8(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         if (p_pSrcTexBuffer == null)
         {
-            return result;
+            return false;
         }
         uint* dst = (uint*)p_pDstTexBuffer;
         ushort* src = (ushort*)p_pSrcTexBuffer;
@@ -914,10 +897,9 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool ReduceRGBA8_CMPR(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         return false;
     }
@@ -925,10 +907,9 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool ExpandCMPR_RGBA8(byte* p_pDstTexBuffer, byte* p_pSrcTexBuffer, ushort p_uiTextureWidth, ushort p_uiTextureHeight)
     {
-        bool result = false;
         if (p_pDstTexBuffer == null)
         {
-            return result;
+            return false;
         }
         return false;
     }
