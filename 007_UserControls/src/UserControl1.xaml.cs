@@ -496,7 +496,7 @@ namespace UserControls
             }
         }
         //-------------------------------------------------------------
-        private void ImageUC1_MouseMove2(object sender, MouseEventArgs e)
+        private void ImageUC1_ImageMouseMove(object sender, MouseEventArgs e)
         {
             Border bd = Border1;
             Image img = Image1;
