@@ -826,25 +826,25 @@ namespace JaltaVo
                     TextureSwizzler.ByteSwapBuffer_Mg(imageData);
                     break;
             }
-            byte[] imageData1 = new byte[imageData.Length];
-            TextureSwizzler.DeSwizzleTexture_Mg(imageData1, imageData, jobInfo.MipWidth, jobInfo.MipHeight, jobInfo.MipFormat);
-            imageData = imageData1; imageData1 = null;
+            byte[] deswizzled = new byte[imageData.Length];
+            TextureSwizzler.DeSwizzleTexture_Mg(deswizzled, imageData, jobInfo.MipWidth, jobInfo.MipHeight, jobInfo.MipFormat);
+            imageData = deswizzled; deswizzled = null;
 
             if (jobInfo.MipFormat == GXTexFmt.GX_TF_CMPR)
             {
                 // The CMPR output buffer is allocated at eight times the compressed size so the
                 // decompressor has room for the expanded pixels.
-                byte[] imageData2 = new byte[imageData.Length * 8];
-                TextureSwizzler.DecompressImage_Mg(imageData2, imageData, jobInfo.MipWidth, jobInfo.MipHeight, 1);
-                imageData = imageData2; imageData2 = null;
+                byte[] decompressed = new byte[imageData.Length * 8];
+                TextureSwizzler.DecompressImage_Mg(decompressed, imageData, jobInfo.MipWidth, jobInfo.MipHeight, 1);
+                imageData = decompressed; decompressed = null;
             }
 
-            byte[] imageData3 = TextureObject.GXTextureConvert(imageData, jobInfo.MipFormat, jobInfo.MipWidth, jobInfo.MipHeight);
+            byte[] converted = TextureObject.GXTextureConvert(imageData, jobInfo.MipFormat, jobInfo.MipWidth, jobInfo.MipHeight);
             // A null result means no conversion was done for this format, so the de-swizzled data
             // is used as it is.
-            if (imageData3 != null)
+            if (converted != null)
             {
-                imageData = imageData3; imageData3 = null;
+                imageData = converted; converted = null;
             }
 
             PixelFormat texFmt = TextureObject.GxTextureFormatToWPFPixelFormat(jobInfo.MipFormat);
@@ -1080,11 +1080,11 @@ namespace JaltaVo
                 if (recreateImages)
                 {
                     PixelFormat efbFmt = PixelFormats.Bgra32;
-                    int egfWidth = 640;
+                    int efbWidth = 640;
                     int efbHeight = 528;
                     // At 32 bits per pixel the stride is 640*4 = 2560 bytes, so the buffer is
                     // 2560*528 = 1,351,680 bytes.
-                    int efbStride1 = (egfWidth * efbFmt.BitsPerPixel + 7) / 8;
+                    int efbStride1 = (efbWidth * efbFmt.BitsPerPixel + 7) / 8;
                     efbDeltaRawImage = new byte[efbStride1 * efbHeight];
 
                     // The counters are set before any job is queued, so JobsAllDone cannot see
@@ -1111,9 +1111,9 @@ namespace JaltaVo
         private void ThreadPoolCallbackEFB(Object threadContext)
         {
             PixelFormat efbFmt = PixelFormats.Bgra32;
-            int egfWidth = 640;
+            int efbWidth = 640;
             int efbHeight = 528;
-            int efbStride = (egfWidth * efbFmt.BitsPerPixel + 7) / 8;
+            int efbStride = (efbWidth * efbFmt.BitsPerPixel + 7) / 8;
 
             string pngName;
             byte[] deltaData;
@@ -1132,7 +1132,7 @@ namespace JaltaVo
                 deltaData = MyUtils.ReadBinaryFile(datName);
                 TextureSwizzler.UnpackDelta_Mg(efbDeltaRawImage, deltaData, efbDeltaRawImage.Length);
 
-                efbColourImage = BitmapSource.Create(egfWidth, efbHeight, 96, 96, efbFmt, null, efbDeltaRawImage, efbStride);
+                efbColourImage = BitmapSource.Create(efbWidth, efbHeight, 96, 96, efbFmt, null, efbDeltaRawImage, efbStride);
                 efbColourImage.Freeze();
             }
             MyImageFile.SaveSplit(pngName, efbColourImage, false);
@@ -1142,7 +1142,7 @@ namespace JaltaVo
             // this delta changed, not the running total that the locked unpack above builds.
             TextureSwizzler.UnpackDelta_Mg(alphaRawImage, deltaData, alphaRawImage.Length);
 
-            BitmapSource efbColourImage1 = BitmapSource.Create(egfWidth, efbHeight, 96, 96, efbFmt, null, alphaRawImage, efbStride);
+            BitmapSource efbColourImage1 = BitmapSource.Create(efbWidth, efbHeight, 96, 96, efbFmt, null, alphaRawImage, efbStride);
             efbColourImage1.Freeze();
 
             MyImageFile.SaveSplit(pngName, efbColourImage1, true);
@@ -1270,9 +1270,9 @@ namespace JaltaVo
                 if (recreateImages)
                 {
                     PixelFormat efbFmt = PixelFormats.Pbgra32;
-                    int egfWidth = 640;
+                    int efbWidth = 640;
                     int efbHeight = 528;
-                    int efbStride1 = (egfWidth * efbFmt.BitsPerPixel + 7) / 8;
+                    int efbStride1 = (efbWidth * efbFmt.BitsPerPixel + 7) / 8;
                     efbDeltaZRawImage = new byte[efbStride1 * efbHeight];
                     // The running Z buffer starts at all 0xff, so depth not yet written by any
                     // delta shows as the maximum value 0xffffff.
@@ -1299,9 +1299,9 @@ namespace JaltaVo
         private void ThreadPoolCallbackEFBZ(Object threadContext)
         {
             PixelFormat efbFmt = PixelFormats.Pbgra32;
-            int egfWidth = 640;
+            int efbWidth = 640;
             int efbHeight = 528;
-            int efbStride = (egfWidth * efbFmt.BitsPerPixel + 7) / 8;
+            int efbStride = (efbWidth * efbFmt.BitsPerPixel + 7) / 8;
 
             string pngName;
             byte[] deltaData;
@@ -1317,7 +1317,7 @@ namespace JaltaVo
                 deltaData = MyUtils.ReadBinaryFile(datName);
                 TextureSwizzler.UnpackDeltaZ_Mg(efbDeltaZRawImage, deltaData, efbDeltaZRawImage.Length);
 
-                efbColourImage = BitmapSource.Create(egfWidth, efbHeight, 96, 96, efbFmt, null, efbDeltaZRawImage, efbStride);
+                efbColourImage = BitmapSource.Create(efbWidth, efbHeight, 96, 96, efbFmt, null, efbDeltaZRawImage, efbStride);
 
                 efbColourImage.Freeze();
             }
@@ -1329,7 +1329,7 @@ namespace JaltaVo
             for (int ind = 0; ind < zRawImage.Length; ind++) zRawImage[ind] = 255;
             TextureSwizzler.UnpackDeltaZ_Mg(zRawImage, deltaData, zRawImage.Length);
 
-            BitmapSource efbColourImage1 = BitmapSource.Create(egfWidth, efbHeight, 96, 96, efbFmt, null, zRawImage, efbStride);
+            BitmapSource efbColourImage1 = BitmapSource.Create(efbWidth, efbHeight, 96, 96, efbFmt, null, zRawImage, efbStride);
             efbColourImage1.Freeze();
 
             string pngName1 = MyImageFile.MakeBitmapFileName(pngName, true);
