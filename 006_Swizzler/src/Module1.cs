@@ -26,28 +26,28 @@ internal partial class Module1
         if ((pixel & 0x8000) != 0)
         {
             alpha = byte.MaxValue;
-            red = (byte)((byte)(pixel >> 10) & 0x1Fu);
+            red = (byte)((pixel >> 10) & 0x1F);
             red = (byte)(red << 3 | red >> 2);
-            green = (byte)((byte)(pixel >> 5) & 0x1Fu);
+            green = (byte)((pixel >> 5) & 0x1F);
             green = (byte)(green << 3 | green >> 2);
-            blue = (byte)(pixel & 0x1Fu);
+            blue = (byte)(pixel & 0x1F);
             blue = (byte)(blue << 3 | blue >> 2);
         }
         else
         {
-            alpha = (byte)((byte)(pixel >> 12) & 7u);
+            alpha = (byte)((pixel >> 12) & 7);
             // The 3-bit alpha widens by repeating its bits. 7 gives 224|28|3 = 255, and 4 gives
             // 128|16|2 = 146.
             alpha = (byte)(alpha << 5 | alpha << 2 | alpha >> 1);
-            red = (byte)((byte)(pixel >> 8) & 0xFu);
+            red = (byte)((pixel >> 8) & 0xF);
             // A 4-bit channel widens to n*17, so 0xA becomes 0xAA.
-            red = (byte)((uint)(byte)(red << 4) | red);
-            green = (byte)((byte)(pixel >> 4) & 0xFu);
-            green = (byte)((uint)(byte)(green << 4) | green);
-            blue = (byte)(pixel & 0xFu);
-            blue = (byte)((uint)(byte)(blue << 4) | blue);
+            red = (byte)(red << 4 | red);
+            green = (byte)((pixel >> 4) & 0xF);
+            green = (byte)(green << 4 | green);
+            blue = (byte)(pixel & 0xF);
+            blue = (byte)(blue << 4 | blue);
         }
-        return (uint)((((((int)alpha << 8) | (int)red) << 8) | (int)green) << 8 | (int)blue);
+        return (uint)(alpha << 24 | red << 16 | green << 8 | blue);
     }
 
     internal static uint ExpandPixelIA8_RGBA8(ushort pixel)
@@ -918,13 +918,13 @@ internal partial class Module1
     {
         // The value is read low byte first from two bytes, no matter what the host byte order is.
         // The packed value is returned, and colour gets R, G, B and an opaque alpha.
-        int value = ((int)*packed) | (((int)packed[1]) << 8);
+        int value = *packed | packed[1] << 8;
         int red = (value >> 11) & 0x1F;
         int green = (value >> 5) & 0x3F;
         int blue = value & 0x1F;
-        *colour = (byte)((byte)(red << 3) | (byte)((uint)red >> 2));
-        colour[1] = (byte)((byte)(green << 2) | (byte)((uint)green >> 4));
-        colour[2] = (byte)((byte)(blue << 3) | (byte)((uint)blue >> 2));
+        *colour = (byte)(red << 3 | red >> 2);
+        colour[1] = (byte)(green << 2 | green >> 4);
+        colour[2] = (byte)(blue << 3 | blue >> 2);
         colour[3] = byte.MaxValue;
         return value;
     }
