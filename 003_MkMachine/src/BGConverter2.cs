@@ -11,8 +11,6 @@ namespace MkMachine
   /// </summary>
   public class BGConverter2 : IMultiValueConverter
   {
-    private delegate void MyDelegate(object item);
-
     public object Convert(object[] values, Type targetType, object parameter,
         System.Globalization.CultureInfo culture)
     {
