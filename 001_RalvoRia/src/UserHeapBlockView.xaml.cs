@@ -389,7 +389,7 @@ namespace RalvoRia
 
                     // nSectorsRemaining
                     // number of total unit sectors the current block takes for display.
-                    var n = (int)(block.Size + blockHdrsz) / nBytesPerUnit;
+                    var n = (block.Size + blockHdrsz) / nBytesPerUnit;
 
                     var allUnitsRemnInRow = 0;
                     // n is truncated, e.g. (100 + 16) / 16 = 7. A block smaller than one unit

@@ -167,7 +167,7 @@ namespace RalvoRia
                 double size = item.Key;
                 // The share is counted per block, not per byte. Four 16-byte blocks out of 10 give
                 // 0.4, whatever their total size.
-                double weight = (double)item.Value / (double)nonFreeCount;
+                double weight = (double)item.Value / nonFreeCount;
                 rem -= weight;
                 DataPoint dp = new DataPoint();
                 dp.XValue = size;
@@ -211,7 +211,7 @@ namespace RalvoRia
                 if (mb.BlockType != (int)Globals.PoolType.Free)
                 {
                     // The cast truncates rather than rounds, so 99.9 falls into the 99 bucket.
-                    int used = (int)mb.Used;
+                    int used = mb.Used;
                     if (!blockUseds.ContainsKey(used))
                     {
                         blockUseds.Add(used, 1);
@@ -249,7 +249,7 @@ namespace RalvoRia
             foreach (var item in sorted)
             {
                 double used = item.Key;
-                double weight = (double)item.Value / (double)nonFreeCount;
+                double weight = (double)item.Value / nonFreeCount;
                 rem -= weight;
 
                 DataPoint dp = new DataPoint();
