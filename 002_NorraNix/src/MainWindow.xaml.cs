@@ -165,7 +165,7 @@ namespace NorraNix
         {
             RadMenuItem item = sender as RadMenuItem;
 
-            string s = ((RadMenuItem)item).Header as string;
+            string s = item.Header as string;
             int n = 2;
             // Recent-file headers are built as "N path" with a single-digit N, so skipping two
             // characters leaves the path. For example, "3 C:\data\a.xml" gives "C:\data\a.xml".
@@ -179,7 +179,7 @@ namespace NorraNix
         {
             RadMenuItem item = sender as RadMenuItem;
 
-            string s = ((RadMenuItem)item).Header as string;
+            string s = item.Header as string;
             int n = 2;
             string filename = s.Substring(n, s.Length - n);
 
