@@ -54,7 +54,7 @@ internal partial class Module1
     {
         // The high byte is intensity and the low byte is alpha. Example: 0x80FF gives 0xFF808080.
         byte intensity = (byte)((uint)pixel >> 8);
-        return (uint)(((((byte)pixel << 8) | intensity) << 8 | intensity) << 8 | (int)intensity);
+        return (uint)(((((byte)pixel << 8) | intensity) << 8 | intensity) << 8 | intensity);
     }
 
     internal static uint ExpandPixelI8_RGBA8(byte pixel)
@@ -69,7 +69,7 @@ internal partial class Module1
         // The high nibble gives the intensity and the low nibble gives the alpha. Both are shifted
         // left by one, not widened to the full 8 bits.
         byte intensity = (byte)((uint)pixel >> 4 << 1);
-        return (uint)((((byte)((pixel & 0xF) << 1) << 8 | intensity) << 8 | intensity) << 8 | (int)intensity);
+        return (uint)((((byte)((pixel & 0xF) << 1) << 8 | intensity) << 8 | intensity) << 8 | intensity);
     }
 
     internal static uint ExpandPixelI4_RGBA8(byte pixel)
@@ -241,7 +241,7 @@ internal partial class Module1
             uint remaining = uiSize;
             do
             {
-                *texel = (uint)SwizzleColor(texel, eSrc, eTgt);
+                *texel = SwizzleColor(texel, eSrc, eTgt);
                 texel++;
                 remaining--;
             }
