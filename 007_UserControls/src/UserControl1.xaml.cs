@@ -29,7 +29,7 @@ namespace UserControls
         public static readonly DependencyProperty SourceProperty = DependencyProperty.Register(
             "Source", typeof(ImageSource), typeof(UserControl1),
             new FrameworkPropertyMetadata(
-                (ImageSource)null,
+                null,
                 new PropertyChangedCallback(OnSourceChanged),
                 new CoerceValueCallback(CoerceSource)));
         /// <summary>
@@ -60,7 +60,7 @@ namespace UserControls
         public static readonly DependencyProperty Source2Property = DependencyProperty.Register(
             "Source2", typeof(ImageBrush), typeof(UserControl1),
             new FrameworkPropertyMetadata(
-                (ImageBrush)null,
+                null,
                 new PropertyChangedCallback(OnSource2Changed),
                 new CoerceValueCallback(CoerceSource2)));
         private static object CoerceSource2(DependencyObject obj, object value)
@@ -214,7 +214,7 @@ namespace UserControls
         public static readonly DependencyProperty CtrlRectDataProperty = DependencyProperty.Register(
             "CtrlRectData", typeof(RectangleGeometry), typeof(UserControl1),
             new FrameworkPropertyMetadata(
-                (RectangleGeometry)null,
+                null,
                 new PropertyChangedCallback(OnCtrlRectDataChanged),
                 new CoerceValueCallback(CoerceCtrlRectData)));
         private static object CoerceCtrlRectData(DependencyObject obj, object value)
@@ -269,7 +269,7 @@ namespace UserControls
         public static readonly DependencyProperty CtrlInfoCallbackProperty = DependencyProperty.Register(
             "CtrlInfoCallback", typeof(InfoCallback), typeof(UserControl1),
             new FrameworkPropertyMetadata(
-                (InfoCallback)null,
+                null,
                 new PropertyChangedCallback(OnInfoCallbackChanged),
                 new CoerceValueCallback(CoerceInfoCallback)));
         private static object CoerceInfoCallback(DependencyObject obj, object value)
