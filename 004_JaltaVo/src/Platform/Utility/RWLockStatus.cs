@@ -1,5 +1,3 @@
-using JaltaVo;
-
 namespace Platform.Utility
 {
     /// <summary>
