@@ -12,6 +12,7 @@ namespace Tests
     /// NorraNix against the services .ci/run starts on this machine: PostgreSQL on 127.0.0.1
     /// (role norranix, the databases of 002_NorraNix/sql/uids.sql) and the network link's stand-in.
     /// </summary>
+    [Collection("NorraNix settings")]
     public class NorraNixServicesTests
     {
         private static void Fill(string database, long typeBits, string asset, long guid, string uid, long value)

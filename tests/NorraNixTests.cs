@@ -5,6 +5,11 @@ using Xunit;
 
 namespace Tests
 {
+    /// <summary>
+    /// Shares a collection with NorraNixServicesTests: both read NorraNix settings, whose first load
+    /// under Mono must not run on two threads at once.
+    /// </summary>
+    [Collection("NorraNix settings")]
     public class NorraNixTests
     {
         [Fact]
